@@ -1,0 +1,37 @@
+/// <summary>
+/// Values run 0 to 30 by declared order. UIButtonClick picks its click sound from this list.
+/// </summary>
+public enum AUDIOCLIP
+{
+    CLICK           = 0,
+    CARDMOVE        ,
+    CARDLOCK        ,
+    CARDUP          ,
+    CLEAR           ,
+    HINT            ,
+    NOHINT          ,
+    REFILL          ,
+    UNDO            ,
+    YOUWIN          ,
+    POINT           ,
+    BUILDCOMPLETE   ,
+    AGESUCCESS      ,
+    NOTE_1          ,
+    NOTE_2          ,
+    NOTE_3          ,
+    NOTE_4          ,
+    NOTE_5          ,
+    NOTE_6          ,
+    NOTE_7          ,
+    NOTE_8          ,
+    POPUP           ,
+    CARDOVER        ,
+    POINTUP         , 
+    DOUBLEPOINT     ,
+    FIRE1           ,
+    FIRE2           ,
+    FIRE3           ,
+    FIRE4           ,
+    FIRE5           ,
+    FIRE6           ,
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Com.Google.Android.Gms.Common.Api
+{
+    public interface Result
+    {
+        global::Com.Google.Android.Gms.Common.Api.Status getStatus();
+    }
+
+    /// <summary>
+    /// R must implement Result, so onResult can always call getStatus.
+    /// </summary>
+    public interface ResultCallback<R> where R : Result
+    {
+        void onResult(R arg_Result_1);
+    }
+}
