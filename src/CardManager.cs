@@ -3219,7 +3219,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
             SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(44),
                                                                               SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(56),
                                                                               BUTTON_KIND.OKCANCLE,
-                                                                              okFunc: PurchaseUndo);
+                                                                              okAction: PurchaseUndo);
             return;
         }
         _clickUndoTime = Time.time;
@@ -3297,7 +3297,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                                 // Depth decreases along the list. Example: with 5 cards, card 0
                                 // gets 16 and card 4 gets 0.
                                 info._depth = (_appearCardList.Count - 1 - i) * 4;
-                                _appearCardList[i].UndoCard(UNDO_KIND.BASETOAPPEAR, info, randNum: randNum, isLast: isFinish);
+                                _appearCardList[i].UndoCard(UNDO_KIND.BASETOAPPEAR, info, index: randNum, isBaseAppearLastCard: isFinish);
                             }
 
                             // Cards after the second one were pushed onto a reversal stack, so
@@ -3322,47 +3322,47 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                         break;
                 }
                 break;
-            case (int)INDEX_KIND.BOTTOM_BASE_I:
+            case (int)INDEX_KIND.BOT_1:
                 _canUndoCount++;
-                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, botCard: _botBase[0]);
+                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, basePos: _botBase[0]);
                 break;
-            case (int)INDEX_KIND.BOTTOM_BASE_II:
+            case (int)INDEX_KIND.BOT_2:
                 _canUndoCount++;
-                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, botCard: _botBase[1]);
+                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, basePos: _botBase[1]);
                 break;
-            case (int)INDEX_KIND.BOTTOM_BASE_III:
+            case (int)INDEX_KIND.BOT_3:
                 _canUndoCount++;
-                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, botCard: _botBase[2]);
+                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, basePos: _botBase[2]);
                 break;
-            case (int)INDEX_KIND.BOTTOM_BASE_IV:
+            case (int)INDEX_KIND.BOT_4:
                 _canUndoCount++;
-                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, botCard: _botBase[3]);
+                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, basePos: _botBase[3]);
                 break;
-            case (int)INDEX_KIND.BOTTOM_BASE_V:
+            case (int)INDEX_KIND.BOT_5:
                 _canUndoCount++;
-                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, botCard: _botBase[4]);
+                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, basePos: _botBase[4]);
                 break;
-            case (int)INDEX_KIND.BOTTOM_BASE_VI:
+            case (int)INDEX_KIND.BOT_6:
                 _canUndoCount++;
-                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, botCard: _botBase[5]);
+                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, basePos: _botBase[5]);
                 break;
-            case (int)INDEX_KIND.BOTTOM_BASE_VII:
+            case (int)INDEX_KIND.BOT_7:
                 _canUndoCount++;
-                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, botCard: _botBase[6]);
+                _undoCard.UndoCard(UNDO_KIND.BOTTOM, info, basePos: _botBase[6]);
                 break;
-            case (int)INDEX_KIND.RESULT_BASE_I:
+            case (int)INDEX_KIND.RESULT_1:
                 _canUndoCount++;
                 _undoCard.UndoCard(UNDO_KIND.RESULT, info, null, _upBase[0]);
                 break;
-            case (int)INDEX_KIND.RESULT_BASE_II:
+            case (int)INDEX_KIND.RESULT_2:
                 _canUndoCount++;
                 _undoCard.UndoCard(UNDO_KIND.RESULT, info, null, _upBase[1]);
                 break;
-            case (int)INDEX_KIND.RESULT_BASE_III:
+            case (int)INDEX_KIND.RESULT_3:
                 _canUndoCount++;
                 _undoCard.UndoCard(UNDO_KIND.RESULT, info, null, _upBase[2]);
                 break;
-            case (int)INDEX_KIND.RESULT_BASE_IV:
+            case (int)INDEX_KIND.RESULT_4:
                 _canUndoCount++;
                 _undoCard.UndoCard(UNDO_KIND.RESULT, info, null, _upBase[3]);
                 break;
@@ -3500,7 +3500,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
             SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(44),
                                                                               SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(55),
                                                                               BUTTON_KIND.OKCANCLE,
-                                                                              okFunc: PurchaseHint);
+                                                                              okAction: PurchaseHint);
             return;
         }
 
@@ -3843,7 +3843,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
             SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(44),
                                                                               SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(66),
                                                                               BUTTON_KIND.OKCANCLE,
-                                                                              okFunc: PurchaseShuffle);
+                                                                              okAction: PurchaseShuffle);
             return;
         }
 

@@ -6,7 +6,7 @@ public static class EnumExtention
     /// <summary>
     /// Throws InvalidCastException unless the enum's underlying type is int.
     /// </summary>
-    public static int ToInt(this Enum value)
+    public static int ToInt32(this Enum value)
     {
         return (int)(object)value;
     }

@@ -700,7 +700,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         {
             // The stored string goes through ConvertData.LoadData before JSON parsing;
             // SavePlayInfo writes it through ConvertData.SaveData.
-            CPlayerData pra = JsonUtility.FromJson<CPlayerData>(ConvertData.LoadData(EncryptedPlayerPrefs.GetString(FILENAME)));
+            CPlayerData pra = JsonUtility.FromJson<CPlayerData>((string)ConvertData.LoadData(EncryptedPlayerPrefs.GetString(FILENAME)));
             pra.MoveToData(_playData);
         }
         else

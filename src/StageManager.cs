@@ -408,7 +408,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 
 	}
 
-	public void SetStartTime(float time)
+	public void SetStartTime(float time = 0f)
 	{
 		_gameTime = time;
 	}
@@ -433,7 +433,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 		SingletonMonoBehaviour<IngameUIController>.Instance.SetScore(_point);
 	}
 
-	public void SetUndoScore(int point)
+	public void SetUndoScore(int point = 0)
 	{
 		_point = point;
 		SingletonMonoBehaviour<IngameUIController>.Instance.SetScore(_point);

@@ -195,7 +195,7 @@ public class UIShop : SingletonMonoBehaviour<UIShop>
         RefreshOneCard();
     }
 
-    public void Open(string param)
+    public void Open(string param = null)
     {
         if (null != UIVillage.Instance._currentAge)
             UIVillage.Instance._currentAge.SwitchParticle(false);

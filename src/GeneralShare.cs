@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Hands a picture and its text to the device's share sheet (StageManager.ClickShareProc).
+/// </summary>
+public class GeneralShare : SingletonMonoBehaviour<GeneralShare>
+{
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+
+    public void shareImageWithText(string title, string text, Texture2D image)
+    {
+        Share.ShareSheet.Share(title, text, image);
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+    }
+}

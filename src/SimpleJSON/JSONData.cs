@@ -1,0 +1,60 @@
+using System.IO;
+
+namespace SimpleJSON
+{
+    /// <summary>
+    /// A leaf: a string, or a number, true, false or null as written in the text. Strings are
+    /// written back in quotes, the others bare; JSON null has a null Value.
+    /// </summary>
+    public class JSONData : JSONNode
+    {
+        private string _data;
+        private bool _isBare;
+
+        public JSONData(string aData)
+        {
+            _data = aData;
+        }
+
+        public JSONData(string aData, bool isBare)
+        {
+            _data = aData;
+            _isBare = isBare;
+        }
+
+        public override string Value
+        {
+            get { return _data; }
+            set
+            {
+                _data = value;
+                _isBare = false;
+            }
+        }
+
+        public override string ToString()
+        {
+            if (_isBare)
+            {
+                return _data ?? "null";
+            }
+            return "\"" + Escape(_data) + "\"";
+        }
+
+        public override string ToString(string aPrefix)
+        {
+            return ToString();
+        }
+
+        public override string ToJSON(int prefix)
+        {
+            return ToString();
+        }
+
+        public override void Serialize(BinaryWriter aWriter)
+        {
+            aWriter.Write((byte)JSONBinaryTag.Value);
+            aWriter.Write(_data ?? string.Empty);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Firebase SDK core (namespace Firebase): the app object and its dependency check, which always finds the services available.
+using System.Threading.Tasks;
+
+namespace Firebase
+{
+    public enum DependencyStatus
+    {
+        Available,
+        UnavailableOther,
+    }
+
+    public sealed class FirebaseApp
+    {
+        private static readonly FirebaseApp _defaultInstance = new FirebaseApp();
+
+        private FirebaseApp()
+        {
+        }
+
+        public static FirebaseApp DefaultInstance
+        {
+            get { return _defaultInstance; }
+        }
+
+        /// <summary>
+        /// The database URL set by the editor extension; kept only, nothing connects to it.
+        /// </summary>
+        public string DatabaseUrl { get; internal set; }
+
+        public static DependencyStatus CheckDependencies()
+        {
+            return DependencyStatus.Available;
+        }
+
+        /// <summary>
+        /// Nothing is missing here, so the fix finishes at once, on a worker thread as in the SDK.
+        /// </summary>
+        public static Task FixDependenciesAsync()
+        {
+            return Task.Run(() =>
+            {
+            });
+        }
+    }
+}
