@@ -33,13 +33,11 @@ namespace Firebase
         }
 
         /// <summary>
-        /// Nothing is missing here, so the fix finishes at once, on a worker thread as in the SDK.
+        /// Nothing is missing here, so the fix finishes at once.
         /// </summary>
         public static Task FixDependenciesAsync()
         {
-            return Task.Run(() =>
-            {
-            });
+            return Task.CompletedTask;
         }
     }
 }

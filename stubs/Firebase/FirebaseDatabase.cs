@@ -404,13 +404,19 @@ namespace Firebase.Database
         }
 
         /// <summary>
-        /// Reads on a worker thread, as the SDK answers off the main thread; faults when the
+        /// Reads at once, so the game's continuation runs on the next frame in every run; faults when the
         /// database file cannot be read.
         /// </summary>
         public Task<DataSnapshot> GetValueAsync()
         {
-            string key = Key;
-            return Task.Run(() => new DataSnapshot(key, _database.Read(_path)));
+            try
+            {
+                return Task.FromResult(new DataSnapshot(Key, _database.Read(_path)));
+            }
+            catch (Exception e)
+            {
+                return Task.FromException<DataSnapshot>(e);
+            }
         }
 
         public Task UpdateChildrenAsync(IDictionary<string, object> update)
