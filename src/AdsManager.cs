@@ -180,7 +180,7 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
 #if UNITY_EDITOR
         return false;
 #endif
-        return false;
+        return _Ad != null;
     }
 
     public bool ShowAds(System.Action<bool> action)
@@ -189,8 +189,8 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
         return false;
 #endif
         _action = action;
-
-        return false;
+        Ads.ShowAd(_Ad);
+        return _Ad != null;
     }
 
     protected override void OnDestroy()

@@ -402,7 +402,7 @@ public class CCard : CObject {
 					}
 					break;
 				case CARD_POSITION.RESULT:
-					if (_poolName != _checkTriggerCard._poolName) {
+					if (_poolName != _checkTriggerCard._poolName || null != _childCard) {
 						_checkTriggerCard = null;
 						return;
 					}
@@ -1336,7 +1336,9 @@ public class CCard : CObject {
 		}
 		SetStatus(CARD_STATUS.FRONT, CARD_POSITION.RESULT, basePos._cardLine);
 		SetDepth(info._depth);
-		SingletonMonoBehaviour<CardManager>.Instance.CardLineCalc((int)_cardLine, GetCardCountInChildren());
+		if (_position == CARD_POSITION.BOTTOM) {
+			SingletonMonoBehaviour<CardManager>.Instance.CardLineCalc((int)_cardLine, GetCardCountInChildren());
+		}
 		SingletonMonoBehaviour<CardManager>.Instance.UndoCompleteThree();
 		SingletonMonoBehaviour<CardManager>.Instance.SetCardProcessing(false);
 	}

@@ -1020,13 +1020,13 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                     // cards, so rows 0..2 are face down and row 3 is face up.
                     if (i < _cardLineCount[j] - 1)
                     {
-                        card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)j);
+                        card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)j, false);
                         card.SetActiveCard(false);
                         card.SetDepth(card._depth);
                     }
                     else
                     {
-                        card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)j);
+                        card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)j, false);
                         card.SetActiveCard(true);
                         card.SetDepth(card._depth);
                     }
@@ -1171,13 +1171,13 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
 
                         if (i < _cardLineCount[j] - 1)
                         {
-                            card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)j);
+                            card.SetStatus(CARD_STATUS.BACK, CARD_POSITION.BOTTOM, (CARD_LINE)j, false);
                             card.SetActiveCard(false);
                             card.SetDepth(card._depth);
                         }
                         else
                         {
-                            card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)j);
+                            card.SetStatus(CARD_STATUS.FRONT, CARD_POSITION.BOTTOM, (CARD_LINE)j, false);
                             card.SetActiveCard(true);
                             card.SetDepth(card._depth);
                         }

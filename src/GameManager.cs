@@ -220,6 +220,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                 //다시 한번 물어본다.
                 if (_networkConnectCount++ < 4)
                 {
+                    SetCanClick(true);
                     SingletonMonoBehaviour<MessagePopupManager>.Instance.PopupMessage(
                         SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(44),
                         SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(3),

@@ -97,9 +97,9 @@ public class MessagePopupManager : SingletonMonoBehaviour<MessagePopupManager>
 	public void PopupMessage(string title, string msg, BUTTON_KIND kind, Action<bool> yesAction = null, Action<bool> noAction = null, Action<bool> okAction = null)
 	{
 		this._messageQueue.Enqueue(new MESSAGE_POPUP_INFO(title, msg, kind, yesAction, noAction, okAction));
-		// Starts a display coroutine only when this message is the only one waiting. After a
-		// close, MessagePopupProc starts the next one if more are queued.
-		if (this._messageQueue.Count == 1)
+		// Starts a display coroutine only when this message is the only one waiting and none is
+		// shown. After a close, MessagePopupProc starts the next one if more are queued.
+		if (this._messageQueue.Count == 1 && !this._isMessagePopup)
 		{
 			// StartCoroutine by name only finds a method with exactly this name, so renaming
 			// MessagePopupProc fails at run time, not compile time.
@@ -131,8 +131,8 @@ public class MessagePopupManager : SingletonMonoBehaviour<MessagePopupManager>
 		// Registered so the back key can close this popup through CloseMessagePopup.
 		this.AddCloseFunc(new Action<bool>(this.CloseMessagePopup));
 		this._isMessagePopup = true;
-		// Waits until CloseProc clears the flag at the end of the closing frame.
-		while (this._isMessagePopup)
+		// Waits until a button or the back key hides the panel.
+		while (this.IsPop())
 		{
 			yield return null;
 		}

@@ -195,7 +195,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 	{
 		// The check resets the shared counter once it reaches 3, so it runs only after the ad and
 		// score parts of the condition fail to short-circuit it.
-		if(DoublePointCheck() && SingletonMonoBehaviour<AdsManager>.Instance.GetAdReady() && _point > 0)
+		if(SingletonMonoBehaviour<AdsManager>.Instance.GetAdReady() && _point > 0 && DoublePointCheck())
 		{
 			SingletonMonoBehaviour<UIDoublePointChance>.Instance.Open(DoubleCoinAction);
 		}

@@ -33,8 +33,8 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
             return false;
         }
 
-        // isCheck is true when _noticeTime is 0, when _dailyTime falls on today's UTC
-        // day-of-month, or when more than 24 hours have passed since _dailyTime.
+        // isCheck is true when _noticeTime is 0, when _noticeTime falls on today's UTC
+        // day-of-month, or when more than 24 hours have passed since _noticeTime.
         bool isCheck = false;
         if (GameManager.Instance._playData._noticeTime == 0)
         {
@@ -42,7 +42,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
         }
         else
         {
-            DateTime dt = new DateTime(GameManager.Instance._playData._dailyTime);
+            DateTime dt = new DateTime(GameManager.Instance._playData._noticeTime);
             if (dt.Day == GameManager.Instance.GetUtcTime().Day)
             {
                 isCheck = true;

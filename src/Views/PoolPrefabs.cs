@@ -10,6 +10,13 @@ public static class CardPrefab
     public const int Width = 92;
     public const int Height = 128;
 
+    /// <summary>
+    /// How far the card's face lies below its pivot: the pivot (the transform's position, where CardManager places
+    /// cards and where a touch lands) is 15 pixels under the top edge, in the strip a covering child (35 pixels
+    /// lower) leaves visible, so the head of a run can be touched and dragged.
+    /// </summary>
+    public const float FaceY = -(Height / 2 - 15);
+
     /// <summary>Where the rank sits on a card (top left corner).</summary>
     public const float NumberX = -28.0f;
     public const float NumberY = 42.0f;
@@ -26,14 +33,14 @@ public static class CardPrefab
         root.layer = ViewLayers.Card;
         root.tag = ViewLayers.CardTag;
 
-        ViewBuilder.Collider(root, Width, Height, false);
+        ViewBuilder.Collider(root, Width, Height, false).center = new Vector3(0.0f, FaceY, 0.0f);
         Rigidbody body = root.AddComponent<Rigidbody>();
         body.isKinematic = true;
         body.useGravity = false;
         AudioSource audioSource = root.AddComponent<AudioSource>();
         audioSource.playOnAwake = false;
 
-        GameObject card = ViewBuilder.Node(root, "Card");
+        GameObject card = ViewBuilder.Node(root, "Card", 0.0f, FaceY);
         ViewBuilder.Clip(card, "CardShake", 0.3f);
 
         UISprite face = ViewBuilder.Sprite(card, "Sprite", "S");

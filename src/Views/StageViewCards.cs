@@ -37,7 +37,7 @@ public static partial class StageView
         // The stock: the refresh sprite shows under the face-down pile, and a tap on it once the stock is empty
         // turns the waste back (AppearCard). Cards lying on it are drawn, and so touched, above it.
         UISprite stock = Sprite(table, "Stock", "0_Refresh", -300.0f, TopRowY, CardWidth, CardHeight, 0);
-        ViewBuilder.Collider(stock.gameObject, CardWidth, CardHeight);
+        ViewBuilder.Collider(stock.gameObject, CardWidth, CardHeight).center = new Vector3(0.0f, CardPrefab.FaceY, 0.0f);
         stock.gameObject.AddComponent<AppearCard>();
         cardManager._backCardPos = stock.transform;
         cardManager._refreshSpr = stock;
@@ -83,7 +83,8 @@ public static partial class StageView
     private static CardBasePos Base(GameObject go, string tag, CARD_LINE line, INDEX_KIND indexKind)
     {
         go.tag = tag;
-        ViewBuilder.Collider(go, CardWidth, CardHeight, false);
+        // The collider lies where a card placed on the spot shows its face (CardPrefab.FaceY below the pivot).
+        ViewBuilder.Collider(go, CardWidth, CardHeight, false).center = new Vector3(0.0f, CardPrefab.FaceY, 0.0f);
         CardBasePos basePos = go.AddComponent<CardBasePos>();
         basePos._cardLine = line;
         basePos._indexKind = indexKind;

@@ -10,11 +10,6 @@ public class EventDelegate
 
     private Callback _callback;
 
-    public EventDelegate(Callback call)
-    {
-        _callback = call;
-    }
-
     public bool Execute()
     {
         if (_callback == null)
@@ -41,24 +36,5 @@ public class EventDelegate
                 copy[i].Execute();
             }
         }
-    }
-
-    /// <summary>Adds the callback unless the list already holds it.</summary>
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null || callback == null)
-        {
-            return null;
-        }
-        for (int i = 0; i < list.Count; i++)
-        {
-            if (list[i] != null && list[i]._callback == callback)
-            {
-                return list[i];
-            }
-        }
-        EventDelegate del = new EventDelegate(callback);
-        list.Add(del);
-        return del;
     }
 }

@@ -14,7 +14,6 @@ public class UIPanel : UIRect
         None,
         TextureMask,
         SoftClip,
-        ConstrainButDontClip,
     }
 
     [SerializeField] private float _alpha = 1.0f;

@@ -24,11 +24,6 @@ namespace UnityEngine
         public float frameRate { get; set; }
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
-        public bool empty { get { return length <= 0.0f; } }
-
-        public void SampleAnimation(GameObject go, float time)
-        {
-        }
     }
 
     /// <summary>The play state of one clip in an Animation: time, speed, wrap mode, whether it plays.</summary>
@@ -41,31 +36,10 @@ namespace UnityEngine
         [SerializeField] internal float _time;
         [SerializeField] internal bool _engineEnabled;
         [SerializeField] internal WrapMode _wrapMode = WrapMode.Default;
-        [SerializeField] internal float _weight = 1.0f;
         [SerializeField] internal int _layer;
         [SerializeField] internal int _startFrame = -1;
 
-        public string name
-        {
-            get { return _engineName; }
-            set { _engineName = value; }
-        }
-
-        public AnimationClip clip { get { return _clip; } }
-
         public float length { get { return Object.IsDead(_clip) ? 0.0f : _clip.length; } }
-
-        public float speed
-        {
-            get { return _speed; }
-            set { _speed = value; }
-        }
-
-        public float time
-        {
-            get { return _time; }
-            set { _time = value; }
-        }
 
         /// <summary>time / length (0 for a clip of length 0).</summary>
         public float normalizedTime
@@ -80,16 +54,6 @@ namespace UnityEngine
                 float t = value * length;
                 _time = float.IsNaN(t) || float.IsInfinity(t) ? 0.0f : t;
             }
-        }
-
-        public float normalizedSpeed
-        {
-            get
-            {
-                float l = length;
-                return l > 0.0f ? _speed / l : 0.0f;
-            }
-            set { _speed = value * length; }
         }
 
         public bool enabled
@@ -110,20 +74,6 @@ namespace UnityEngine
             get { return _wrapMode; }
             set { _wrapMode = value; }
         }
-
-        public float weight
-        {
-            get { return _weight; }
-            set { _weight = value; }
-        }
-
-        public int layer
-        {
-            get { return _layer; }
-            set { _layer = value; }
-        }
-
-        public AnimationBlendMode blendMode { get; set; }
     }
 
     /// <summary>
@@ -155,16 +105,6 @@ namespace UnityEngine
             get { return _playAutomatically; }
             set { _playAutomatically = value; }
         }
-
-        public WrapMode wrapMode
-        {
-            get { return _wrapMode; }
-            set { _wrapMode = value; }
-        }
-
-        public bool animatePhysics { get; set; }
-        public AnimationCullingType cullingType { get; set; }
-        public Bounds localBounds { get; set; }
 
         public bool isPlaying
         {
@@ -208,43 +148,6 @@ namespace UnityEngine
                 return;
             }
             _states.Add(new AnimationState { _engineName = newName, _clip = clip });
-        }
-
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-        {
-            AddClip(clip, newName);
-        }
-
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
-        {
-            AddClip(clip, newName);
-        }
-
-        public void RemoveClip(string clipName)
-        {
-            _states.RemoveAll(s => s._engineName == clipName);
-        }
-
-        public void RemoveClip(AnimationClip clip)
-        {
-            _states.RemoveAll(s => ReferenceEquals(s._clip, clip));
-        }
-
-        public int GetClipCount()
-        {
-            return _states.Count;
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState s = Find(name);
-            return s == null ? null : s._clip;
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = Find(name);
-            return s != null && s._engineEnabled;
         }
 
         /// <summary>Plays the default clip.</summary>
@@ -291,80 +194,12 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
-        public void CrossFade(string animation, float fadeLength)
-        {
-            Play(animation);
-        }
-
-        public void CrossFade(string animation, float fadeLength, PlayMode mode)
-        {
-            Play(animation, mode);
-        }
-
-        public void Blend(string animation)
-        {
-            Play(animation);
-        }
-
-        public void Blend(string animation, float targetWeight)
-        {
-            Play(animation);
-        }
-
-        public void Blend(string animation, float targetWeight, float fadeLength)
-        {
-            Play(animation);
-        }
-
-        public AnimationState PlayQueued(string animation)
-        {
-            Play(animation);
-            return Find(animation);
-        }
-
-        public AnimationState PlayQueued(string animation, QueueMode queue)
-        {
-            return PlayQueued(animation);
-        }
-
         /// <summary>Stops every clip and rewinds it.</summary>
         public void Stop()
         {
             foreach (AnimationState s in _states)
             {
                 s._engineEnabled = false;
-                s._time = 0.0f;
-            }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = Find(name);
-            if (s != null)
-            {
-                s._engineEnabled = false;
-                s._time = 0.0f;
-            }
-        }
-
-        public void Rewind()
-        {
-            foreach (AnimationState s in _states)
-            {
-                s._time = 0.0f;
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = Find(name);
-            if (s != null)
-            {
                 s._time = 0.0f;
             }
         }

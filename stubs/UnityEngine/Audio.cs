@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource, AudioClip, AudioListener and UnityEngine.Audio's AudioMixer (play state and values; no sound).
+// Stand-in for the Unity engine: AudioSource, AudioClip and UnityEngine.Audio's AudioMixer (play state and values; no sound).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,32 +16,8 @@ namespace UnityEngine
         }
 
         public float length { get; internal set; }
-        public int samples { get { return (int)Math.Round(length * frequency); } }
         public int frequency { get; internal set; }
         public int channels { get; internal set; }
-        public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
-        public bool preloadAudioData { get { return true; } }
-        public bool loadInBackground { get { return false; } }
-
-        public bool LoadAudioData()
-        {
-            return true;
-        }
-
-        public bool UnloadAudioData()
-        {
-            return true;
-        }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip.channels = channels;
-            clip.frequency = Math.Max(1, frequency);
-            clip.length = (float)lengthSamples / clip.frequency;
-            return clip;
-        }
 
         /// <summary>A clip read from a file: the length comes from a WAV header when there is one, else 0.</summary>
         internal static AudioClip FromFile(string path)
@@ -81,12 +57,6 @@ namespace UnityEngine
         }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1.0f;
-        public static bool pause { get; set; }
-    }
-
     /// <summary>Plays a clip for its length in real time (times pitch); a looping source keeps playing until stopped.</summary>
     public class AudioSource : Behaviour
     {
@@ -94,7 +64,6 @@ namespace UnityEngine
         [SerializeField] private float _volume = 1.0f;
         [SerializeField] private float _pitch = 1.0f;
         [SerializeField] private bool _loop;
-        [SerializeField] private bool _mute;
         [SerializeField] private bool _playOnAwake = true;
         [SerializeField] private AudioMixerGroup _outputAudioMixerGroup;
         private bool _playing;
@@ -105,45 +74,14 @@ namespace UnityEngine
 
         public AudioClip clip { get { return _clip; } set { _clip = value; } }
         public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
-        public float pitch { get { return _pitch; } set { _pitch = value; } }
         public bool loop { get { return _loop; } set { _loop = value; } }
-        public bool mute { get { return _mute; } set { _mute = value; } }
         public bool playOnAwake { get { return _playOnAwake; } set { _playOnAwake = value; } }
         public AudioMixerGroup outputAudioMixerGroup { get { return _outputAudioMixerGroup; } set { _outputAudioMixerGroup = value; } }
         public bool isPlaying { get { return _playing; } }
-        public float spatialBlend { get; set; }
-        public int priority { get; set; } = 128;
-        public float panStereo { get; set; }
-        public float dopplerLevel { get; set; } = 1.0f;
-        public float minDistance { get; set; } = 1.0f;
-        public float maxDistance { get; set; } = 500.0f;
-        public AudioRolloffMode rolloffMode { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool bypassEffects { get; set; }
-        public bool bypassListenerEffects { get; set; }
-        public bool bypassReverbZones { get; set; }
-
-        public float time
-        {
-            get { return _time; }
-            set { _time = Math.Max(0.0f, value); }
-        }
-
-        public int timeSamples
-        {
-            get { return Object.IsDead(_clip) ? 0 : (int)(_time * _clip.frequency); }
-            set { _time = Object.IsDead(_clip) ? 0.0f : (float)value / _clip.frequency; }
-        }
 
         public void Play()
         {
             PlayDelayed(0.0f);
-        }
-
-        public void Play(ulong delay)
-        {
-            PlayDelayed(delay / 44100.0f);
         }
 
         public void PlayDelayed(float delay)
@@ -160,17 +98,8 @@ namespace UnityEngine
             _startFrame = Engine._frameCount;
         }
 
-        public void PlayScheduled(double time)
-        {
-            Play();
-        }
-
         /// <summary>Plays clip once over whatever this source plays; it does not change clip or isPlaying.</summary>
         public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
         {
         }
 
@@ -188,24 +117,6 @@ namespace UnityEngine
                 _playing = false;
                 _paused = true;
             }
-        }
-
-        public void UnPause()
-        {
-            if (_paused)
-            {
-                _paused = false;
-                _playing = true;
-                _startFrame = Engine._frameCount;
-            }
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-        {
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
         }
 
         internal override bool Ticks { get { return true; } }
@@ -265,10 +176,6 @@ namespace UnityEngine.Audio
     {
         private readonly Dictionary<string, float> _values = new Dictionary<string, float>(StringComparer.Ordinal);
         private readonly Dictionary<string, AudioMixerGroup> _groups = new Dictionary<string, AudioMixerGroup>(StringComparer.Ordinal);
-        private readonly Dictionary<string, AudioMixerSnapshot> _snapshots = new Dictionary<string, AudioMixerSnapshot>(StringComparer.Ordinal);
-
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public AudioMixerUpdateMode updateMode { get; set; }
 
         /// <summary>The group at this path: one group named like the path's last part (the same object for the same path).</summary>
         public AudioMixerGroup[] FindMatchingGroups(string subPath)
@@ -285,17 +192,6 @@ namespace UnityEngine.Audio
             return new[] { group };
         }
 
-        public AudioMixerSnapshot FindSnapshot(string name)
-        {
-            AudioMixerSnapshot snapshot;
-            if (!_snapshots.TryGetValue(name, out snapshot))
-            {
-                snapshot = new AudioMixerSnapshot(this, name);
-                _snapshots[name] = snapshot;
-            }
-            return snapshot;
-        }
-
         public bool SetFloat(string name, float value)
         {
             _values[name] = value;
@@ -309,15 +205,6 @@ namespace UnityEngine.Audio
                 value = 0.0f;
             }
             return true;
-        }
-
-        public bool ClearFloat(string name)
-        {
-            return _values.Remove(name);
-        }
-
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
-        {
         }
     }
 
@@ -334,26 +221,5 @@ namespace UnityEngine.Audio
         }
 
         public AudioMixer audioMixer { get; private set; }
-    }
-
-    public class AudioMixerSnapshot : Object
-    {
-        internal AudioMixerSnapshot(AudioMixer mixer, string name)
-        {
-            audioMixer = mixer;
-            this.name = name;
-        }
-
-        public AudioMixer audioMixer { get; private set; }
-
-        public void TransitionTo(float timeToReach)
-        {
-        }
-    }
-
-    public enum AudioMixerUpdateMode
-    {
-        Normal = 0,
-        UnscaledTime = 1,
     }
 }

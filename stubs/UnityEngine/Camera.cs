@@ -12,78 +12,22 @@ namespace UnityEngine
     {
         private bool _orthographic = true;
         private float _orthographicSize = 5.0f;
-        private float _fieldOfView = 60.0f;
         private float _nearClipPlane = 0.3f;
         private float _farClipPlane = 1000.0f;
         private float _depth;
         private int _cullingMask = -1;
-        private int _eventMask = -1;
         private Rect _rect = new Rect(0.0f, 0.0f, 1.0f, 1.0f);
         private RenderTexture _targetTexture;
-        private Color _backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0.0f);
         private CameraClearFlags _clearFlags = CameraClearFlags.Skybox;
-
-        public static Camera current { get; internal set; }
-
-        /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera cam in Engine._cameras)
-                {
-                    if (!cam._engineDestroyed && cam._engineEnabled && cam._engineGameObject.activeInHierarchy && cam._engineGameObject._tag == "MainCamera")
-                    {
-                        return cam;
-                    }
-                }
-                return null;
-            }
-        }
-
-        /// <summary>The enabled cameras on active objects.</summary>
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> result = new List<Camera>();
-                foreach (Camera cam in Engine._cameras)
-                {
-                    if (!cam._engineDestroyed && cam._engineEnabled && cam._engineGameObject.activeInHierarchy)
-                    {
-                        result.Add(cam);
-                    }
-                }
-                return result.ToArray();
-            }
-        }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
-        public static int GetAllCameras(Camera[] cameras)
-        {
-            Camera[] all = allCameras;
-            int n = Math.Min(all.Length, cameras.Length);
-            Array.Copy(all, cameras, n);
-            return n;
-        }
 
         public bool orthographic { get { return _orthographic; } set { _orthographic = value; } }
         public float orthographicSize { get { return _orthographicSize; } set { _orthographicSize = value; } }
-        public float fieldOfView { get { return _fieldOfView; } set { _fieldOfView = value; } }
         public float nearClipPlane { get { return _nearClipPlane; } set { _nearClipPlane = value; } }
         public float farClipPlane { get { return _farClipPlane; } set { _farClipPlane = value; } }
         public float depth { get { return _depth; } set { _depth = value; } }
         public int cullingMask { get { return _cullingMask; } set { _cullingMask = value; } }
-        public int eventMask { get { return _eventMask; } set { _eventMask = value; } }
-        public Rect rect { get { return _rect; } set { _rect = value; } }
         public RenderTexture targetTexture { get { return _targetTexture; } set { _targetTexture = value; } }
-        public Color backgroundColor { get { return _backgroundColor; } set { _backgroundColor = value; } }
         public CameraClearFlags clearFlags { get { return _clearFlags; } set { _clearFlags = value; } }
-        public bool useOcclusionCulling { get; set; }
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public int targetDisplay { get; set; }
 
         public int pixelWidth
         {
@@ -180,28 +124,8 @@ namespace UnityEngine
             return new Ray(origin, transform.forward);
         }
 
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, _nearClipPlane));
-            return new Ray(origin, transform.forward);
-        }
-
-        public Matrix4x4 worldToCameraMatrix
-        {
-            get { return Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
-        }
-
-        public Matrix4x4 cameraToWorldMatrix
-        {
-            get { return Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one); }
-        }
-
         /// <summary>Nothing is drawn.</summary>
         public void Render()
-        {
-        }
-
-        public void ResetAspect()
         {
         }
     }

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke, messages).
+// Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, messages).
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -67,43 +66,10 @@ namespace UnityEngine
 
         internal virtual bool Ticks { get { return false; } }
 
-        public bool CompareTag(string tag)
-        {
-            return _engineGameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>() { return _engineGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _engineGameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return _engineGameObject.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return _engineGameObject.TryGetComponent(out component); }
-        public T[] GetComponents<T>() { return _engineGameObject.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { _engineGameObject.GetComponents(results); }
-        public Component[] GetComponents(Type type) { return _engineGameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return _engineGameObject.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return _engineGameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return _engineGameObject.GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return _engineGameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _engineGameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _engineGameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { _engineGameObject.GetComponentsInChildren(includeInactive, results); }
-        public void GetComponentsInChildren<T>(List<T> results) { _engineGameObject.GetComponentsInChildren(false, results); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _engineGameObject.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return _engineGameObject.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return _engineGameObject.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type type) { return _engineGameObject.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>() { return _engineGameObject.GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return _engineGameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { _engineGameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { _engineGameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { _engineGameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { _engineGameObject.SendMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _engineGameObject.SendMessageUpwards(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { _engineGameObject.SendMessageUpwards(methodName, options); }
-        public void BroadcastMessage(string methodName) { _engineGameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { _engineGameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { _engineGameObject.BroadcastMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { _engineGameObject.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component
@@ -125,24 +91,11 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return _engineEnabled && !ReferenceEquals(_engineGameObject, null) && _engineGameObject.activeInHierarchy && _engineEnableSent; }
-        }
-
         internal override bool IsSwitchedOn { get { return _engineEnabled; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-        public bool runInEditMode { get; set; }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
         // ---- coroutines -------------------------------------------------------------------------
 
         /// <summary>Runs routine up to its first yield now and goes on with it frame after frame.</summary>
@@ -153,11 +106,6 @@ namespace UnityEngine
                 throw new NullReferenceException("routine is null");
             }
             return Coroutines.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
         }
 
         public Coroutine StartCoroutine(string methodName)
@@ -197,52 +145,9 @@ namespace UnityEngine
             Coroutines.StopByRoutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            Coroutines.Stop(this, routine);
-        }
-
         public void StopCoroutine(string methodName)
         {
             Coroutines.StopByName(this, methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Coroutines.StopAll(this);
-        }
-
-        // ---- invoke -----------------------------------------------------------------------------
-
-        /// <summary>Calls methodName after time seconds (scaled).</summary>
-        public void Invoke(string methodName, float time)
-        {
-            Coroutines.AddInvoke(this, methodName, time, -1.0f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Coroutines.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Coroutines.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Coroutines.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Coroutines.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Coroutines.IsInvoking(this, methodName);
         }
     }
 }

@@ -1,8 +1,7 @@
-// Stand-in for the Unity engine: coroutines and yield instructions (WaitForSeconds, WaitForEndOfFrame, AsyncOperation...), Invoke.
+// Stand-in for the Unity engine: coroutines and yield instructions (WaitForSeconds, WaitForEndOfFrame, AsyncOperation...).
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -49,10 +48,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     /// <summary>A yield instruction that keeps the coroutine waiting while keepWaiting is true (checked once a frame).</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -70,65 +65,6 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Waits the given seconds of unscaled time (Time.realtimeSinceStartup).</summary>
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private float _waitUntil = -1.0f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_waitUntil < 0.0f)
-                {
-                    _waitUntil = Time.realtimeSinceStartup + waitTime;
-                }
-                bool waiting = Time.realtimeSinceStartup < _waitUntil - 1e-5f;
-                if (!waiting)
-                {
-                    _waitUntil = -1.0f;
-                }
-                return waiting;
-            }
-        }
-
-        public override void Reset()
-        {
-            _waitUntil = -1.0f;
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting { get { return !_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting { get { return _predicate(); } }
-    }
-
     /// <summary>An operation that completes later (scene loads); isDone once complete.</summary>
     public class AsyncOperation : YieldInstruction
     {
@@ -142,10 +78,6 @@ namespace UnityEngine
         public event Action<AsyncOperation> completed;
 
         public bool isDone { get { return _isDone; } }
-
-        public float progress { get { return _isDone ? 1.0f : _progress; } }
-
-        public int priority { get; set; }
 
         /// <summary>While false, a scene load waits at progress 0.9; setting it true lets it load at the end of the frame.</summary>
         public bool allowSceneActivation
@@ -182,7 +114,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The engine's coroutine and Invoke scheduler.</summary>
+    /// <summary>The engine's coroutine scheduler, and the callbacks of Engine.AfterFrames.</summary>
     internal static class Coroutines
     {
         internal enum WaitKind
@@ -194,16 +126,6 @@ namespace UnityEngine
             Operation,
         }
 
-        private sealed class InvokeEntry
-        {
-            public MonoBehaviour Owner;
-            public string Method;
-            public double Time;
-            public float Repeat;
-            public int AddedFrame;
-            public bool Cancelled;
-        }
-
         private sealed class Callback
         {
             public int Frame;
@@ -211,13 +133,11 @@ namespace UnityEngine
         }
 
         private static readonly List<Coroutine> _all = new List<Coroutine>();
-        private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
         private static readonly List<Callback> _callbacks = new List<Callback>();
 
         internal static void Reset()
         {
             _all.Clear();
-            _invokes.Clear();
             _callbacks.Clear();
         }
 
@@ -411,14 +331,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void Stop(MonoBehaviour owner, Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Finish(routine);
-            }
-        }
-
         internal static void StopByName(MonoBehaviour owner, string methodName)
         {
             foreach (Coroutine co in _all)
@@ -441,36 +353,6 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ---------------------------------------------------------------------------------
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            _invokes.Add(new InvokeEntry { Owner = owner, Method = method, Time = Engine._time + Math.Max(0.0f, time), Repeat = repeat, AddedFrame = Engine._frameCount });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in _invokes)
-            {
-                if (ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method))
-                {
-                    e.Cancelled = true;
-                }
-            }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in _invokes)
-            {
-                if (!e.Cancelled && ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         internal static void AddCallback(int frame, Action action)
         {
             if (action != null)
@@ -479,50 +361,9 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls the Invoke methods that are due (and the engine callbacks of AfterFrames).</summary>
-        internal static void RunInvokes()
+        /// <summary>Calls the engine callbacks of AfterFrames that are due.</summary>
+        internal static void RunCallbacks()
         {
-            foreach (InvokeEntry e in _invokes.ToArray())
-            {
-                if (e.Cancelled)
-                {
-                    continue;
-                }
-                if (e.Owner._engineDestroyed)
-                {
-                    e.Cancelled = true;
-                    continue;
-                }
-                if (e.AddedFrame >= Engine._frameCount && e.Time > Engine._time - 1e-9)
-                {
-                    continue;
-                }
-                if (Engine._time + 1e-5 < e.Time)
-                {
-                    continue;
-                }
-                if (!e.Owner._engineGameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (e.Repeat > 0.0f)
-                {
-                    e.Time += e.Repeat;
-                }
-                else
-                {
-                    e.Cancelled = true;
-                }
-                MethodInfo m = Messages.Find(e.Owner.GetType(), e.Method, 0);
-                if (m == null)
-                {
-                    Debug.LogError(string.Format("Trying to Invoke method: {0}.{1} couldn't be called.", e.Owner.GetType().Name, e.Method));
-                    continue;
-                }
-                Messages.Invoke(e.Owner, m, null);
-            }
-            _invokes.RemoveAll(x => x.Cancelled);
-
             if (_callbacks.Count > 0)
             {
                 List<Callback> due = _callbacks.FindAll(c => c.Frame <= Engine._frameCount);

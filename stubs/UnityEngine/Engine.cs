@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's handle on the engine stand-in. A frame runs, in this order: the input the host set → Start of new
-    /// behaviours → Update → coroutines (yield null, WaitForSeconds...), Invoke, task continuations → animations,
+    /// behaviours → Update → coroutines (yield null, WaitForSeconds...), AfterFrames callbacks, task continuations → animations,
     /// particles, audio → LateUpdate → trigger contacts → WaitForEndOfFrame coroutines → the Destroy queue → a pending
     /// scene load → time advances by 1/60 s (scaled by Time.timeScale for Time.time/deltaTime).
     /// </summary>
@@ -121,9 +121,6 @@ namespace UnityEngine
 
         /// <summary>The assembly holding the views ([SceneView]/[PrefabView] methods), as given to Start.</summary>
         public static Assembly Views { get { return _views; } }
-
-        /// <summary>Frames run since Start.</summary>
-        public static int FrameCount { get { return _frameCount; } }
 
         /// <summary>
         /// Clears the world (objects, time, input, scene state), remembers the views, reads the settings
@@ -315,7 +312,7 @@ namespace UnityEngine
                     }
                 }
                 Coroutines.RunPhase(false);
-                Coroutines.RunInvokes();
+                Coroutines.RunCallbacks();
                 _scheduler.RunPending();
                 foreach (Component c in _tickers.ToArray())
                 {
@@ -396,8 +393,6 @@ namespace UnityEngine
 
         // ---- world registration -----------------------------------------------------------------
 
-        internal static bool Building { get { return _builds.Count > 0; } }
-
         internal static bool BuildingAsset { get { return _builds.Count > 0 && _builds[_builds.Count - 1].Asset; } }
 
         internal static long RegisterGameObject(GameObject go)
@@ -428,16 +423,6 @@ namespace UnityEngine
         internal static void RemoveRoot(Transform t)
         {
             _roots.Remove(t);
-        }
-
-        internal static int RootIndex(Transform t)
-        {
-            return _roots.IndexOf(t);
-        }
-
-        internal static List<Transform> RootList(Transform t)
-        {
-            return t._engineGameObject._isAsset ? null : _roots;
         }
 
         /// <summary>Scene objects in hierarchy order (roots in order, each followed by its children); inactive subtrees only when asked.</summary>
@@ -794,7 +779,6 @@ namespace UnityEngine
                     if (!ReferenceEquals(mb, null))
                     {
                         Coroutines.StopAll(mb);
-                        Coroutines.CancelInvoke(mb, null);
                     }
                     if (c._engineAwoken)
                     {
@@ -833,7 +817,6 @@ namespace UnityEngine
                         if (!ReferenceEquals(mb, null))
                         {
                             Coroutines.StopAll(mb);
-                            Coroutines.CancelInvoke(mb, null);
                         }
                     }
                 }
@@ -971,11 +954,6 @@ namespace UnityEngine
         internal static string NormalizePath(string path)
         {
             return (path ?? string.Empty).Replace('\\', '/').Trim('/');
-        }
-
-        internal static bool HasSceneView(string name)
-        {
-            return _sceneViews.ContainsKey(name);
         }
 
         internal static IEnumerable<string> PrefabPaths { get { return _prefabViews.Keys; } }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: GameObject (hierarchy node with components, name, tag, layer and active state).
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -55,8 +54,6 @@ namespace UnityEngine
             set { _tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
         }
 
-        public bool isStatic { get; set; }
-
         public bool activeSelf { get { return _activeSelf; } }
 
         /// <summary>Active itself and every parent active.</summary>
@@ -79,15 +76,6 @@ namespace UnityEngine
             }
         }
 
-        [Obsolete("use activeSelf/activeInHierarchy")]
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
-        public Scene scene { get { return _isAsset ? default(Scene) : SceneManager.GetActiveScene(); } }
-
         public void SetActive(bool value)
         {
             if (_activeSelf == value || _engineDestroyed)
@@ -98,17 +86,6 @@ namespace UnityEngine
             _activeSelf = value;
             bool now = activeInHierarchy;
             Engine.ActiveChanged(this, was, now);
-        }
-
-        [Obsolete("use SetActive")]
-        public void SetActiveRecursively(bool state)
-        {
-            SetActive(state);
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return _tag == tag;
         }
 
         // ---- components -------------------------------------------------------------------------
@@ -180,24 +157,6 @@ namespace UnityEngine
             return GetComponentRaw(type);
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in _components)
-            {
-                if (!c._engineDestroyed && (c.GetType().Name == type || c.GetType().FullName == type))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
@@ -211,38 +170,9 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in _components)
-            {
-                if (!c._engineDestroyed && type.IsInstanceOfType(c))
-                {
-                    result.Add(c);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -281,98 +211,7 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            List<Component> result = new List<Component>();
-            foreach (GameObject go in _transform.SubtreePreOrder())
-            {
-                if (!includeInactive && !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                result.AddRange(go.GetComponents(type));
-            }
-            return result.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return (T)(object)GetComponentInParent(typeof(T));
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return GetComponentInParent(type, false);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            for (Transform t = _transform; !ReferenceEquals(t, null); t = t._parent)
-            {
-                if (!includeInactive && !t._engineGameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                Component c = t._engineGameObject.GetComponentRaw(type);
-                if (!ReferenceEquals(c, null))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> result = new List<T>();
-            for (Transform t = _transform; !ReferenceEquals(t, null); t = t._parent)
-            {
-                if (!includeInactive && !t._engineGameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                result.AddRange(t._engineGameObject.GetComponents<T>());
-            }
-            return result.ToArray();
-        }
-
         // ---- messages ---------------------------------------------------------------------------
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
 
         /// <summary>Calls methodName on every MonoBehaviour of this object: the overload taking one parameter, or the one taking none.</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -381,57 +220,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError(string.Format("SendMessage {0} has no receiver!", methodName));
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = _transform; !ReferenceEquals(t, null); t = t._parent)
-            {
-                received |= Messages.Send(t._engineGameObject, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError(string.Format("SendMessage {0} has no receiver!", methodName));
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        /// <summary>SendMessage to this object and every active child below it.</summary>
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (GameObject go in _transform.SubtreePreOrder())
-            {
-                if (go != this && !go.activeInHierarchy)
-                {
-                    continue;
-                }
-                received |= Messages.Send(go, methodName, parameter);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError(string.Format("BroadcastMessage {0} has no receiver!", methodName));
             }
         }
 
@@ -477,36 +265,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.HierarchyOrder(false))
-            {
-                if (go._tag == tag)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in Engine.HierarchyOrder(false))
-            {
-                if (go._tag == tag)
-                {
-                    result.Add(go);
-                }
-            }
-            return result.ToArray();
         }
     }
 }

@@ -66,20 +66,6 @@ namespace UnityEngine
             return JsonConvert.DeserializeObject(json, type, _settings);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null)
-            {
-                return;
-            }
-            JsonConvert.PopulateObject(json, objectToOverwrite, _settings);
-            ISerializationCallbackReceiver receiver = objectToOverwrite as ISerializationCallbackReceiver;
-            if (receiver != null)
-            {
-                receiver.OnAfterDeserialize();
-            }
-        }
-
         private sealed class EngineContractResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)

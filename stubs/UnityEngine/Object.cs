@@ -38,11 +38,6 @@ namespace UnityEngine
             _engineName = value ?? string.Empty;
         }
 
-        public int GetInstanceID()
-        {
-            return _instanceId;
-        }
-
         public override string ToString()
         {
             return string.Format("{0} ({1})", name, GetType().FullName);
@@ -94,11 +89,6 @@ namespace UnityEngine
             return !CompareObjects(x, y);
         }
 
-        public static implicit operator bool(Object exists)
-        {
-            return !IsDead(exists);
-        }
-
         // ---- destroying -------------------------------------------------------------------------
 
         /// <summary>Destroys obj at the end of the current frame (after t seconds of scaled time when t is given).</summary>
@@ -114,25 +104,6 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             Destroy(obj, 0.0f);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsDead(obj))
-            {
-                return;
-            }
-            Engine.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
-        public static void DestroyObject(Object obj)
-        {
-            Destroy(obj);
         }
 
         /// <summary>Keeps a root object (or the root object of a component) when a scene loads.</summary>
@@ -176,17 +147,6 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            Object[] all = FindObjectsOfType(typeof(T));
-            T[] result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++)
-            {
-                result[i] = (T)all[i];
-            }
-            return result;
-        }
-
         /// <summary>Every object of the type on active objects of the loaded scenes, in hierarchy order.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -211,54 +171,9 @@ namespace UnityEngine
 
         // ---- instantiating ----------------------------------------------------------------------
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false, position, rotation);
         }
     }
 

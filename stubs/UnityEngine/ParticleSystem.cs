@@ -14,18 +14,9 @@ namespace UnityEngine
         [SerializeField] internal bool _loop = true;
         [SerializeField] internal MinMaxCurve _startLifetime = new MinMaxCurve(5.0f);
         [SerializeField] internal MinMaxCurve _startDelay = new MinMaxCurve(0.0f);
-        [SerializeField] internal MinMaxCurve _startSpeed = new MinMaxCurve(5.0f);
-        [SerializeField] internal MinMaxCurve _startSize = new MinMaxCurve(1.0f);
-        [SerializeField] internal MinMaxCurve _startRotation = new MinMaxCurve(0.0f);
-        [SerializeField] internal MinMaxCurve _gravityModifier = new MinMaxCurve(0.0f);
-        [SerializeField] internal MinMaxGradient _startColor = new MinMaxGradient(Color.white);
         [SerializeField] internal bool _playOnAwake = true;
         [SerializeField] internal float _simulationSpeed = 1.0f;
         [SerializeField] internal bool _useUnscaledTime;
-        [SerializeField] internal int _maxParticles = 1000;
-        [SerializeField] internal ParticleSystemSimulationSpace _simulationSpace = ParticleSystemSimulationSpace.Local;
-        [SerializeField] internal bool _emissionEnabled = true;
-        [SerializeField] internal MinMaxCurve _rateOverTime = new MinMaxCurve(10.0f);
 
         private bool _playing;
         private bool _paused;
@@ -34,40 +25,10 @@ namespace UnityEngine
         private int _extraParticles;
 
         public MainModule main { get { return new MainModule(this); } }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public bool isPlaying { get { return _playing; } }
-        public bool isPaused { get { return _paused; } }
-        public bool isStopped { get { return !_playing && !_paused; } }
-        public bool isEmitting { get { return _playing && (_loop || _time < _startDelay.constant + _duration); } }
-
-        public float time
-        {
-            get { return _time; }
-            set { _time = Math.Max(0.0f, value); }
-        }
-
-        public float duration { get { return _duration; } }
 
         private float TotalLength { get { return _startDelay.constant + _duration + _startLifetime.constant; } }
-
-        public int particleCount
-        {
-            get
-            {
-                if (isStopped)
-                {
-                    return 0;
-                }
-                if (!_emissionEnabled)
-                {
-                    return Math.Min(_maxParticles, _extraParticles);
-                }
-                float emitting = Math.Min(_time, Math.Min(_duration, _startLifetime.constant));
-                int n = (int)(emitting * _rateOverTime.constant) + _extraParticles;
-                return Math.Max(0, Math.Min(_maxParticles, n));
-            }
-        }
 
         private List<ParticleSystem> Systems(bool withChildren)
         {
@@ -118,11 +79,6 @@ namespace UnityEngine
             Stop(true, ParticleSystemStopBehavior.StopEmitting);
         }
 
-        public void Stop(bool withChildren)
-        {
-            Stop(withChildren, ParticleSystemStopBehavior.StopEmitting);
-        }
-
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
             foreach (ParticleSystem ps in Systems(withChildren))
@@ -153,29 +109,6 @@ namespace UnityEngine
             }
         }
 
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps._extraParticles = 0;
-            }
-        }
-
-        public void Simulate(float t)
-        {
-            Simulate(t, true, true, true);
-        }
-
-        public void Simulate(float t, bool withChildren)
-        {
-            Simulate(t, withChildren, true, true);
-        }
-
         public void Simulate(float t, bool withChildren, bool restart)
         {
             Simulate(t, withChildren, restart, true);
@@ -195,28 +128,6 @@ namespace UnityEngine
                 ps._playing = false;
                 ps._paused = true;
             }
-        }
-
-        public void Emit(int count)
-        {
-            _extraParticles += Math.Max(0, count);
-        }
-
-        public bool IsAlive()
-        {
-            return IsAlive(true);
-        }
-
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                if (ps._playing || (ps._paused && (ps._loop || ps._time < ps.TotalLength)))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         internal override bool Ticks { get { return true; } }
@@ -267,20 +178,6 @@ namespace UnityEngine
                 _curveMultiplier = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                _mode = ParticleSystemCurveMode.TwoConstants;
-                _constantMin = min;
-                _constantMax = max;
-                _curveMultiplier = max;
-            }
-
-            public ParticleSystemCurveMode mode
-            {
-                get { return _mode; }
-                set { _mode = value; }
-            }
-
             public float constant
             {
                 get { return _constantMax; }
@@ -291,78 +188,9 @@ namespace UnityEngine
                 }
             }
 
-            public float constantMin
-            {
-                get { return _constantMin; }
-                set { _constantMin = value; }
-            }
-
-            public float constantMax
-            {
-                get { return _constantMax; }
-                set { _constantMax = value; }
-            }
-
-            public float curveMultiplier
-            {
-                get { return _curveMultiplier; }
-                set { _curveMultiplier = value; }
-            }
-
-            public float Evaluate(float time)
-            {
-                return _mode == ParticleSystemCurveMode.TwoConstants ? Mathf.Lerp(_constantMin, _constantMax, 0.5f) : _constantMax;
-            }
-
             public static implicit operator MinMaxCurve(float constant)
             {
                 return new MinMaxCurve(constant);
-            }
-        }
-
-        [Serializable]
-        public struct MinMaxGradient
-        {
-            [SerializeField] private Color _colorMin;
-            [SerializeField] private Color _colorMax;
-
-            public MinMaxGradient(Color color)
-            {
-                _colorMin = color;
-                _colorMax = color;
-            }
-
-            public MinMaxGradient(Color min, Color max)
-            {
-                _colorMin = min;
-                _colorMax = max;
-            }
-
-            public Color color
-            {
-                get { return _colorMax; }
-                set
-                {
-                    _colorMax = value;
-                    _colorMin = value;
-                }
-            }
-
-            public Color colorMin
-            {
-                get { return _colorMin; }
-                set { _colorMin = value; }
-            }
-
-            public Color colorMax
-            {
-                get { return _colorMax; }
-                set { _colorMax = value; }
-            }
-
-            public static implicit operator MinMaxGradient(Color color)
-            {
-                return new MinMaxGradient(color);
             }
         }
 
@@ -379,39 +207,7 @@ namespace UnityEngine
             public float duration { get { return _ps._duration; } set { _ps._duration = value; } }
             public bool loop { get { return _ps._loop; } set { _ps._loop = value; } }
             public MinMaxCurve startLifetime { get { return _ps._startLifetime; } set { _ps._startLifetime = value; } }
-            public MinMaxCurve startDelay { get { return _ps._startDelay; } set { _ps._startDelay = value; } }
-            public MinMaxCurve startSpeed { get { return _ps._startSpeed; } set { _ps._startSpeed = value; } }
-            public MinMaxCurve startSize { get { return _ps._startSize; } set { _ps._startSize = value; } }
-            public MinMaxCurve startRotation { get { return _ps._startRotation; } set { _ps._startRotation = value; } }
-            public MinMaxCurve gravityModifier { get { return _ps._gravityModifier; } set { _ps._gravityModifier = value; } }
-            public MinMaxGradient startColor { get { return _ps._startColor; } set { _ps._startColor = value; } }
             public bool playOnAwake { get { return _ps._playOnAwake; } set { _ps._playOnAwake = value; } }
-            public float simulationSpeed { get { return _ps._simulationSpeed; } set { _ps._simulationSpeed = value; } }
-            public bool useUnscaledTime { get { return _ps._useUnscaledTime; } set { _ps._useUnscaledTime = value; } }
-            public int maxParticles { get { return _ps._maxParticles; } set { _ps._maxParticles = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return _ps._simulationSpace; } set { _ps._simulationSpace = value; } }
         }
-
-        public struct EmissionModule
-        {
-            private readonly ParticleSystem _ps;
-
-            internal EmissionModule(ParticleSystem ps)
-            {
-                _ps = ps;
-            }
-
-            public bool enabled { get { return _ps._emissionEnabled; } set { _ps._emissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return _ps._rateOverTime; } set { _ps._rateOverTime = value; } }
-            public float rateOverTimeMultiplier { get { return _ps._rateOverTime.constant; } set { _ps._rateOverTime = value; } }
-        }
-    }
-
-    public class ParticleSystemRenderer : Component
-    {
-        public Material material { get; set; }
-        public Material sharedMaterial { get; set; }
-        public int sortingOrder { get; set; }
-        public bool enabled { get; set; } = true;
     }
 }

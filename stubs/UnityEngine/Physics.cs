@@ -9,8 +9,6 @@ namespace UnityEngine
         internal Collider _collider;
 
         public Collider collider { get { return _collider; } }
-        public Transform transform { get { return Object.IsDead(_collider) ? null : _collider.transform; } }
-        public Rigidbody rigidbody { get { return Object.IsDead(_collider) ? null : _collider.attachedRigidbody; } }
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
@@ -33,16 +31,6 @@ namespace UnityEngine
             get { return _isTrigger; }
             set { _isTrigger = value; }
         }
-
-        public float contactOffset { get; set; }
-
-        public Rigidbody attachedRigidbody
-        {
-            get { return ReferenceEquals(_engineGameObject, null) ? null : _engineGameObject.GetComponentInParent<Rigidbody>(true); }
-        }
-
-        /// <summary>The world-space box around the collider.</summary>
-        public Bounds bounds { get { return WorldBounds(); } }
 
         internal virtual Bounds WorldBounds()
         {
@@ -70,12 +58,6 @@ namespace UnityEngine
                 return true;
             }
             return false;
-        }
-
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            Bounds b = WorldBounds();
-            return Vector3.Max(b.min, Vector3.Min(b.max, position));
         }
     }
 
@@ -186,106 +168,10 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        private Vector3 _center = Vector3.zero;
-        private float _radius = 0.5f;
-
-        public Vector3 center
-        {
-            get { return _center; }
-            set { _center = value; }
-        }
-
-        public float radius
-        {
-            get { return _radius; }
-            set { _radius = value; }
-        }
-
-        private float WorldRadius()
-        {
-            Vector3 s = transform.lossyScale;
-            return _radius * Mathf.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-        }
-
-        internal override Bounds WorldBounds()
-        {
-            float r = WorldRadius();
-            return new Bounds(transform.TransformPoint(_center), new Vector3(r, r, r) * 2.0f);
-        }
-
-        internal override bool IntersectRay(Ray ray, out float distance, out Vector3 normal)
-        {
-            Vector3 c = transform.TransformPoint(_center);
-            float r = WorldRadius();
-            Vector3 m = ray.origin - c;
-            float b = Vector3.Dot(m, ray.direction);
-            float cc = Vector3.Dot(m, m) - r * r;
-            distance = 0.0f;
-            normal = Vector3.zero;
-            if (cc > 0.0f && b > 0.0f)
-            {
-                return false;
-            }
-            float disc = b * b - cc;
-            if (disc < 0.0f)
-            {
-                return false;
-            }
-            distance = Math.Max(0.0f, -b - (float)Math.Sqrt(disc));
-            normal = (ray.GetPoint(distance) - c).normalized;
-            return true;
-        }
-    }
-
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1.0f;
-        public float drag { get; set; }
-        public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public bool detectCollisions { get; set; } = true;
-
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void MovePosition(Vector3 position)
-        {
-            transform.position = position;
-        }
-
-        public void MoveRotation(Quaternion rot)
-        {
-            transform.rotation = rot;
-        }
-
-        public void AddForce(Vector3 force)
-        {
-        }
-
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-        }
-
-        public void Sleep()
-        {
-        }
-
-        public void WakeUp()
-        {
-        }
     }
 
     /// <summary>
@@ -296,14 +182,9 @@ namespace UnityEngine
     /// </summary>
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
-        public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-
         private static Dictionary<(long, long), KeyValuePair<Collider, Collider>> _contacts = new Dictionary<(long, long), KeyValuePair<Collider, Collider>>();
 
         public static bool queriesHitTriggers { get; set; } = true;
-        public static Vector3 gravity { get; set; } = new Vector3(0.0f, -9.81f, 0.0f);
 
         internal static void Reset()
         {
@@ -384,56 +265,6 @@ namespace UnityEngine
             return Raycast(ray, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Ray ray, float maxDistance)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Ray ray)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, Mathf.Infinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-        }
-
         /// <summary>Every hit, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
@@ -443,16 +274,6 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             return RaycastAll(ray, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
-        {
-            return RaycastAll(ray, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray)
-        {
-            return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal);
         }
 
         // ---- trigger contacts -------------------------------------------------------------------

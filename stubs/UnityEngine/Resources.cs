@@ -6,13 +6,6 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object _asset;
-
-        public Object asset { get { return _asset; } }
-    }
-
     /// <summary>
     /// Load(path): a file under RootDir/Resources named path plus an extension (text .txt/.csv/.json/... → TextAsset,
     /// sound .wav/.ogg/.mp3 → AudioClip, .mixer → AudioMixer, image .png/.jpg → Texture2D, all named like the file),
@@ -165,11 +158,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return (T)Load(path, typeof(T));
@@ -186,29 +174,6 @@ namespace UnityEngine
                 }
             }
             return Fit(Prefab(path), systemTypeInstance);
-        }
-
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            return LoadAsync(path, typeof(T));
-        }
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            ResourceRequest request = new ResourceRequest();
-            request._asset = Load(path, type);
-            request.Complete();
-            return request;
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
@@ -273,31 +238,6 @@ namespace UnityEngine
                 }
             }
             return result.ToArray();
-        }
-
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object
-        {
-            List<T> result = new List<T>(Object.FindObjectsOfType<T>());
-            foreach (Object asset in _files.Values)
-            {
-                T t = asset as T;
-                if (!ReferenceEquals(t, null))
-                {
-                    result.Add(t);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
     }
 }

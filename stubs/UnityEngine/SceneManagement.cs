@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
     public enum LoadSceneMode
     {
         Single = 0,
-        Additive = 1,
     }
 
     public struct Scene
@@ -20,30 +19,9 @@ namespace UnityEngine.SceneManagement
             _engineName = name;
         }
 
-        public string name { get { return _engineName; } }
-        public string path { get { return _engineName == null ? null : "Assets/Scenes/" + _engineName + ".unity"; } }
-        public int buildIndex { get { return _engineName == null ? -1 : 0; } }
-        public bool isLoaded { get { return _engineName != null && _engineName == SceneManager.GetActiveScene()._engineName; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-
         public bool IsValid()
         {
             return _engineName != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return isLoaded ? Engine.RootObjects() : new GameObject[0];
-        }
-
-        public static bool operator ==(Scene a, Scene b)
-        {
-            return a._engineName == b._engineName;
-        }
-
-        public static bool operator !=(Scene a, Scene b)
-        {
-            return a._engineName != b._engineName;
         }
 
         public override bool Equals(object other)
@@ -106,24 +84,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static int sceneCount { get { return _active.IsValid() ? 1 : 0; } }
-        public static int sceneCountInBuildSettings { get { return 1; } }
-
-        public static Scene GetActiveScene()
-        {
-            return _active;
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return _active;
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            return _active.name == name ? _active : default(Scene);
-        }
-
         public static void LoadScene(string sceneName)
         {
             LoadScene(sceneName, LoadSceneMode.Single);
@@ -145,11 +105,6 @@ namespace UnityEngine.SceneManagement
             op.SetProgress(0.9f);
             Engine.RequestScene(sceneName, op);
             return op;
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            return scene == _active;
         }
     }
 }

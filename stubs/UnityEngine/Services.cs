@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Time, Input, Application, Screen, Random, Debug, PlayerPrefs, SystemInfo, LayerMask and friends.
+// Stand-in for the Unity engine: Time, Input, Application, Screen, Random, Debug, PlayerPrefs, LayerMask and friends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,38 +13,16 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get { return (float)Engine._time; } }
-        public static float unscaledTime { get { return (float)Engine._unscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)Engine._unscaledTime; } }
-        public static double realtimeSinceStartupAsDouble { get { return Engine._unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)(Engine._time - Engine._levelLoadTime); } }
         public static float deltaTime { get { return Engine._inFrame ? Engine._deltaTime : Engine._timeScale / Engine.FramesPerSecond; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float unscaledDeltaTime { get { return 1.0f / Engine.FramesPerSecond; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-        public static float fixedTime { get { return time; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static int frameCount { get { return Engine._frameCount; } }
-        public static int captureFramerate { get; set; }
-        public static bool inFixedTimeStep { get { return false; } }
 
         public static float timeScale
         {
             get { return Engine._timeScale; }
             set { Engine._timeScale = Math.Max(0.0f, value); }
         }
-    }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
     }
 
     /// <summary>The pointer and keys as the host set them for this frame (Engine.Touch, Engine.Key). No touches: the pointer is the mouse.</summary>
@@ -126,23 +104,6 @@ namespace UnityEngine
         }
 
         public static Vector3 mousePosition { get { return _mousePosition; } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static bool mousePresent { get { return true; } }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static bool anyKey { get { return _keys.Count > 0 || _held; } }
-        public static bool anyKeyDown { get { return _keys.Count > 0 || _down; } }
-        public static string inputString { get { return string.Empty; } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static bool backButtonLeavesApp { get; set; }
-
-        public static Touch GetTouch(int index)
-        {
-            throw new ArgumentException("Index out of bounds.");
-        }
 
         public static bool GetMouseButtonDown(int button)
         {
@@ -162,73 +123,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key)
         {
             return _keys.Contains(key) || (key == KeyCode.Mouse0 && _down);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return _keys.Contains(key) || (key == KeyCode.Mouse0 && (_held || _down));
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return _keysUp.Contains(key) || (key == KeyCode.Mouse0 && _up);
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            KeyCode k;
-            return TryKey(name, out k) && GetKeyDown(k);
-        }
-
-        public static bool GetKey(string name)
-        {
-            KeyCode k;
-            return TryKey(name, out k) && GetKey(k);
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            KeyCode k;
-            return TryKey(name, out k) && GetKeyUp(k);
-        }
-
-        private static bool TryKey(string name, out KeyCode key)
-        {
-            if (name == "escape")
-            {
-                key = KeyCode.Escape;
-                return true;
-            }
-            return Enum.TryParse(name, true, out key);
-        }
-
-        public static float GetAxis(string axisName)
-        {
-            return 0.0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return 0.0f;
-        }
-
-        public static bool GetButton(string buttonName)
-        {
-            return false;
-        }
-
-        public static bool GetButtonDown(string buttonName)
-        {
-            return false;
-        }
-
-        public static bool GetButtonUp(string buttonName)
-        {
-            return false;
-        }
-
-        public static void ResetInputAxes()
-        {
         }
     }
 
@@ -276,19 +170,6 @@ namespace UnityEngine
                 return ver == null ? "1.0" : string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}", ver.Major, ver.Minor, Math.Max(0, ver.Build));
             }
         }
-
-        public static string identifier { get { return "com.standin.solitaire"; } }
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get { return "Solitaire"; } }
-        public static string companyName { get { return "StandIn"; } }
-        public static string unityVersion { get { return "2018.4.0f1"; } }
-        public static string installerName { get { return "com.android.vending"; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static bool isConsolePlatform { get { return false; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isFocused { get { return Engine._focused; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return Engine._reachability; } }
 
@@ -296,12 +177,6 @@ namespace UnityEngine
         {
             get { return _targetFrameRate; }
             set { _targetFrameRate = value; }
-        }
-
-        public static bool runInBackground
-        {
-            get { return _runInBackground; }
-            set { _runInBackground = value; }
         }
 
         /// <summary>Engine.DataDir as a full path without a trailing separator; created when missing.</summary>
@@ -316,8 +191,6 @@ namespace UnityEngine
         }
 
         public static string temporaryCachePath { get { return persistentDataPath; } }
-        public static string dataPath { get { return Engine.RootDir; } }
-        public static string streamingAssetsPath { get { return Path.Combine(Engine.RootDir, "StreamingAssets"); } }
 
         public static void OpenURL(string url)
         {
@@ -329,18 +202,6 @@ namespace UnityEngine
             Engine.Print("[quit]");
             Engine.QuitRequested = true;
         }
-
-        public static void Quit(int exitCode)
-        {
-            Quit();
-        }
-    }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     /// <summary>A 720 x 1280 portrait phone screen.</summary>
@@ -358,29 +219,11 @@ namespace UnityEngine
         public static int width { get { return 720; } }
         public static int height { get { return 1280; } }
         public static float dpi { get { return 320.0f; } }
-        public static bool fullScreen { get; set; } = true;
-        public static Rect safeArea { get { return new Rect(0.0f, 0.0f, width, height); } }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
 
         public static int sleepTimeout
         {
             get { return _sleepTimeout; }
             set { _sleepTimeout = value; }
-        }
-
-        public static ScreenOrientation orientation
-        {
-            get { return _orientation; }
-            set { _orientation = value; }
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
         }
     }
 
@@ -396,13 +239,6 @@ namespace UnityEngine
             _random = new System.Random(seed);
         }
 
-        [Obsolete("use InitState")]
-        public static int seed
-        {
-            get { return _seed; }
-            set { InitState(value); }
-        }
-
         /// <summary>An int in [min, max) (min when max &lt;= min).</summary>
         public static int Range(int min, int max)
         {
@@ -411,24 +247,6 @@ namespace UnityEngine
                 return min;
             }
             return _random.Next(min, max);
-        }
-
-        /// <summary>A float in [min, max].</summary>
-        public static float Range(float min, float max)
-        {
-            return min + (float)_random.NextDouble() * (max - min);
-        }
-
-        public static float value { get { return (float)_random.NextDouble(); } }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double angle = _random.NextDouble() * Math.PI * 2.0;
-                double r = Math.Sqrt(_random.NextDouble());
-                return new Vector2((float)(Math.Cos(angle) * r), (float)(Math.Sin(angle) * r));
-            }
         }
 
         public static Vector3 onUnitSphere
@@ -446,76 +264,19 @@ namespace UnityEngine
         {
             get { return onUnitSphere * (float)Math.Pow(_random.NextDouble(), 1.0 / 3.0); }
         }
-
-        public static Quaternion rotation
-        {
-            get { return Quaternion.Euler(Range(0.0f, 360.0f), Range(0.0f, 360.0f), Range(0.0f, 360.0f)); }
-        }
-
-        public static Color ColorHSV()
-        {
-            return new Color(value, value, value, 1.0f);
-        }
     }
 
-    /// <summary>Log lines go to Engine.Output: "[log] text", "[warning] text", "[error] text".</summary>
+    /// <summary>Log lines go to Engine.Output: "[warning] text", "[error] text".</summary>
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
-
-        public static void Log(object message)
-        {
-            Write("[log] ", message, LogType.Log);
-        }
-
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogFormat(Object context, string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
         {
             Write("[warning] ", message, LogType.Warning);
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
         public static void LogError(object message)
         {
             Write("[error] ", message, LogType.Error);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
-        public static void LogErrorFormat(Object context, string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
         }
 
         /// <summary>"[error] Type: message (at the method that threw)"; the whole trace when GAME_TRACE is set.</summary>
@@ -548,47 +309,6 @@ namespace UnityEngine
                 }
             }
             Write("[error] ", text, LogType.Exception);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                LogError("Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                LogError(message);
-            }
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0.0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0.0f)
-        {
-        }
-
-        public static void Break()
-        {
         }
 
         private static void Write(string tag, object message, LogType type)
@@ -679,30 +399,6 @@ namespace UnityEngine
             File.WriteAllText(FilePath, root.ToString(Formatting.Indented));
         }
 
-        public static void SetInt(string key, int value)
-        {
-            lock (_lock)
-            {
-                Load();
-                _floats.Remove(key);
-                _strings.Remove(key);
-                _ints[key] = value;
-                Write();
-            }
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            lock (_lock)
-            {
-                Load();
-                _ints.Remove(key);
-                _strings.Remove(key);
-                _floats[key] = value;
-                Write();
-            }
-        }
-
         public static void SetString(string key, string value)
         {
             lock (_lock)
@@ -713,36 +409,6 @@ namespace UnityEngine
                 _strings[key] = value ?? string.Empty;
                 Write();
             }
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            lock (_lock)
-            {
-                Load();
-                int v;
-                return _ints.TryGetValue(key, out v) ? v : defaultValue;
-            }
-        }
-
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            lock (_lock)
-            {
-                Load();
-                float v;
-                return _floats.TryGetValue(key, out v) ? v : defaultValue;
-            }
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0.0f);
         }
 
         public static string GetString(string key, string defaultValue)
@@ -782,18 +448,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            lock (_lock)
-            {
-                Load();
-                _ints.Clear();
-                _floats.Clear();
-                _strings.Clear();
-                Write();
-            }
-        }
-
         public static void Save()
         {
             lock (_lock)
@@ -804,34 +458,9 @@ namespace UnityEngine
         }
     }
 
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier { get { return "standin-device-0001"; } }
-        public static string deviceModel { get { return "StandIn Phone"; } }
-        public static string deviceName { get { return "StandIn"; } }
-        public static string operatingSystem { get { return "Android OS 9 / API-28"; } }
-        public static int systemMemorySize { get { return 3072; } }
-        public static int graphicsMemorySize { get { return 512; } }
-        public static string graphicsDeviceName { get { return "StandIn GPU"; } }
-        public static int processorCount { get { return 8; } }
-        public static bool supportsVibration { get { return true; } }
-    }
-
-    public static class Handheld
-    {
-        public static void Vibrate()
-        {
-        }
-    }
-
     public static class Caching
     {
         public static bool ready { get { return true; } }
-
-        public static bool ClearCache()
-        {
-            return true;
-        }
     }
 
     /// <summary>Layer masks; the engine's built-in layer names.</summary>
@@ -857,62 +486,11 @@ namespace UnityEngine
             set { _mask = value; }
         }
 
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask._mask;
-        }
-
         public static implicit operator LayerMask(int intVal)
         {
             LayerMask m = new LayerMask();
             m._mask = intVal;
             return m;
         }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? (_names[layer] ?? string.Empty) : string.Empty;
-        }
-
-        public static int NameToLayer(string layerName)
-        {
-            for (int i = 0; i < 32; i++)
-            {
-                if (_names[i] == layerName)
-                {
-                    return i;
-                }
-            }
-            return -1;
-        }
-
-        /// <summary>Names a layer (what the project's layer settings would hold); views call it.</summary>
-        public static void SetLayerName(int layer, string layerName)
-        {
-            if (layer >= 0 && layer < 32)
-            {
-                _names[layer] = layerName;
-            }
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int layer = NameToLayer(n);
-                if (layer >= 0)
-                {
-                    mask |= 1 << layer;
-                }
-            }
-            return mask;
-        }
-    }
-
-    public static class QualitySettings
-    {
-        public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
     {
-        string userName { get; }
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
@@ -64,8 +62,6 @@ namespace UnityEngine.SocialPlatforms
         private sealed class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }
-            public string userName { get { return authenticated ? "Player" : string.Empty; } }
-            public string id { get { return authenticated ? "local-0" : "0"; } }
 
             public void Authenticate(Action<bool> callback)
             {

@@ -49,12 +49,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return _localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return ReferenceEquals(_parent, null) ? _localPosition : _parent.TransformPoint(_localPosition); }
@@ -67,22 +61,10 @@ namespace UnityEngine
             set { localRotation = ReferenceEquals(_parent, null) ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         /// <summary>The world scale (the product of the local scales up the hierarchy).</summary>
         public Vector3 lossyScale
         {
             get { return ReferenceEquals(_parent, null) ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
         }
 
         public Vector3 up
@@ -97,39 +79,12 @@ namespace UnityEngine
             set { rotation = Quaternion.LookRotation(value); }
         }
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
-                return ReferenceEquals(_parent, null) ? local : _parent.localToWorldMatrix * local;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         // ---- hierarchy --------------------------------------------------------------------------
 
         public Transform parent
         {
             get { return _parent; }
             set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (!ReferenceEquals(t._parent, null))
-                {
-                    t = t._parent;
-                }
-                return t;
-            }
         }
 
         public int childCount { get { return _children.Count; } }
@@ -141,11 +96,6 @@ namespace UnityEngine
                 throw new UnityException("Transform child out of bounds");
             }
             return _children[index];
-        }
-
-        public void SetParent(Transform p)
-        {
-            SetParent(p, true);
         }
 
         /// <summary>Moves this object under p (null: to the scene root), keeping its world placement when worldPositionStays.</summary>
@@ -221,56 +171,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex()
-        {
-            if (ReferenceEquals(_parent, null))
-            {
-                return Engine.RootIndex(this);
-            }
-            return _parent._children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            List<Transform> list = ReferenceEquals(_parent, null) ? Engine.RootList(this) : _parent._children;
-            if (list == null || !list.Remove(this))
-            {
-                return;
-            }
-            index = Mathf.Clamp(index, 0, list.Count);
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; !ReferenceEquals(t, null); t = t._parent)
-            {
-                if (ReferenceEquals(t, parent))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         /// <summary>The child at this path ("A/B/C"), inactive children included; null when there is none.</summary>
         public Transform Find(string n)
         {
@@ -283,12 +183,6 @@ namespace UnityEngine
                 return this;
             }
             return FindPath(n.Split('/'), 0, false);
-        }
-
-        [Obsolete("use Find")]
-        public Transform FindChild(string n)
-        {
-            return Find(n);
         }
 
         internal Transform FindPath(string[] parts, int index, bool activeOnly)
@@ -358,11 +252,6 @@ namespace UnityEngine
             return ReferenceEquals(_parent, null) ? v : _parent.TransformPoint(v);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 local = ReferenceEquals(_parent, null) ? p : _parent.InverseTransformPoint(p);
@@ -370,37 +259,9 @@ namespace UnityEngine
             return new Vector3(SafeDivide(v.x, _localScale.x), SafeDivide(v.y, _localScale.y), SafeDivide(v.z, _localScale.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
-        }
-
-        public Vector3 TransformDirection(float x, float y, float z)
-        {
-            return TransformDirection(new Vector3(x, y, z));
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            Vector3 v = _localRotation * Vector3.Scale(_localScale, vector);
-            return ReferenceEquals(_parent, null) ? v : _parent.TransformVector(v);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            Vector3 local = ReferenceEquals(_parent, null) ? vector : _parent.InverseTransformVector(vector);
-            Vector3 v = Quaternion.Inverse(_localRotation) * local;
-            return new Vector3(SafeDivide(v.x, _localScale.x), SafeDivide(v.y, _localScale.y), SafeDivide(v.z, _localScale.z));
         }
 
         private static float SafeDivide(float a, float b)
@@ -427,28 +288,6 @@ namespace UnityEngine
             }
         }
 
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (ReferenceEquals(relativeTo, null))
-            {
-                position += translation;
-            }
-            else
-            {
-                position += relativeTo.TransformDirection(translation);
-            }
-        }
-
         public void Rotate(Vector3 eulers)
         {
             Rotate(eulers, Space.Self);
@@ -466,63 +305,6 @@ namespace UnityEngine
                 rotation = q * rotation;
             }
         }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = _localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 0.0f)
-            {
-                rotation = Quaternion.LookRotation(d, worldUp);
-            }
-        }
-
-        public void LookAt(Transform target)
-        {
-            if (!ReferenceEquals(target, null))
-            {
-                LookAt(target.position, Vector3.up);
-            }
-        }
     }
 
     public class UnityException : Exception
@@ -532,13 +314,6 @@ namespace UnityEngine
         }
 
         public UnityException(string message) : base(message)
-        {
-        }
-    }
-
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException(string message) : base(message)
         {
         }
     }
