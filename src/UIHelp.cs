@@ -8,8 +8,6 @@ public class UIHelp : SingletonMonoBehaviour<UIHelp> {
 
 	public GameObject 	_popup;
 
-	private bool _preScrollDrag;
-
 	protected override void Awake()
 	{
 		base.Awake();
@@ -24,7 +22,6 @@ public class UIHelp : SingletonMonoBehaviour<UIHelp> {
 
 		// Time scale 0 pauses the game behind the help screen. Both close paths set it back to 1.
 		SingletonMonoBehaviour<GameManager>.Instance.SetTimeScale(0);
-		_preScrollDrag = SingletonMonoBehaviour<GameManager>.Instance.CAN_SCROLL_DRAG;
 		SingletonMonoBehaviour<GameManager>.Instance.SetCanScrollDrag(true);
 
 		_popup.SetActive(true);
@@ -37,7 +34,7 @@ public class UIHelp : SingletonMonoBehaviour<UIHelp> {
 
 		SingletonMonoBehaviour<GameManager>.Instance.SetTimeScale(1);
 
-		SingletonMonoBehaviour<GameManager>.Instance.SetCanScrollDrag(_preScrollDrag);
+		SingletonMonoBehaviour<GameManager>.Instance.SetCanScrollDrag(false);
 
 		_popup.SetActive(false);
 	}
@@ -49,7 +46,7 @@ public class UIHelp : SingletonMonoBehaviour<UIHelp> {
 
 		SingletonMonoBehaviour<GameManager>.Instance.SetTimeScale(1);
 
-		SingletonMonoBehaviour<GameManager>.Instance.SetCanScrollDrag(_preScrollDrag);
+		SingletonMonoBehaviour<GameManager>.Instance.SetCanScrollDrag(false);
 
 		SingletonMonoBehaviour<MessagePopupManager>.Instance.DeleteCloseFunc();
 		_popup.SetActive(false);

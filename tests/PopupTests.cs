@@ -149,22 +149,14 @@ public class PopupTests
     {
         GameRun run = Lobby();
         TakeDaily(run);
-        run.Do("tap UIRoot/HUD/Help", "wait 1");
-        Assert.Contains("UIRoot/Popups/Help/Popup/Close", run.Shown("UIRoot/Popups/Help"));
-        run.Do("tap UIRoot/Popups/Help/Popup/Close", "wait 1");
-        Assert.DoesNotContain("UIRoot/Popups/Help/Popup", run.Shown("UIRoot/Popups/Help"));
-        // The village still scrolls after help closed in the lobby.
-        run.Do("tap UIRoot/HUD/RightArrow", "wait 3");
-        Assert.Contains("UIRoot/HUD/LeftArrow", run.Shown("UIRoot/HUD"));
-        run.Do("tap UIRoot/HUD/LeftArrow", "wait 3");
-
         // In play the game's time stands still while help is open.
-        run.Do("tap", "wait 4", "tap UIRoot/HUD/Help");
+        run.Do("tap", "wait 4", "tap UIRoot/HUD/GameButtons/Help");
         Assert.Contains("UIRoot/Popups/Help/Popup/Close", run.Shown("UIRoot/Popups/Help"));
         string before = run.Shown("UIRoot/TopInfo/Time/Label");
         run.Do("wait 3");
         Assert.Equal(before, run.Shown("UIRoot/TopInfo/Time/Label"));
         run.Do("tap UIRoot/Popups/Help/Popup/Close", "wait 2");
+        Assert.DoesNotContain("UIRoot/Popups/Help/Popup", run.Shown("UIRoot/Popups/Help"));
         Assert.NotEqual(before, run.Shown("UIRoot/TopInfo/Time/Label"));
     }
 }

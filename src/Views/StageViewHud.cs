@@ -26,11 +26,6 @@ public static partial class StageView
         ui._uiCamera = parts.uiCamera;
         ui._uiRoots = parts.uiRoot;
 
-        // The help button, in the lobby and in play (UIHelp.Open pauses the game's time).
-        UIButtonClick help = Button(hud, "Help", parts.help, "Open", -TopButtonX, 605.0f, 80, 48, 2, "Help");
-        pos._help = help.GetComponent<UISprite>();
-        AnchorVertical(pos._help, root, 1.0f, -59, -11);
-
         // ---- the lobby: settings, free points by an ad, or the best score of a cleared age ----
         GameObject lobby = ViewBuilder.Node(hud, "Lobby");
         ui._lobbyUI = lobby;
@@ -74,6 +69,10 @@ public static partial class StageView
         // ---- the buttons of a game in play ----
         GameObject game = ViewBuilder.Node(hud, "GameButtons");
         ui._gameButtons = game;
+        // The help button, in play (UIHelp.Open pauses the game's time).
+        UIButtonClick help = Button(game, "Help", parts.help, "Open", -TopButtonX, 605.0f, 80, 48, 2, "Help");
+        pos._help = help.GetComponent<UISprite>();
+        AnchorVertical(pos._help, root, 1.0f, -59, -11);
         UIButtonClick pause = Button(game, "Pause", stage, "ClickPause", TopButtonX, 605.0f, 80, 48, 2, "Pause");
         pos._pause = pause.GetComponent<UISprite>();
         AnchorVertical(pos._pause, root, 1.0f, -59, -11);
