@@ -9,15 +9,8 @@ public class PopupTests
     private const string Daily = "UIRoot/Popups/Daily/Popup";
     private const string Notice = "UIRoot/Popups/Notice/Popup";
     private const string Shop = "UIRoot/Popups/Shop/Popup";
+    private const string Review = "UIRoot/Popups/Review";
     private static readonly string[] Items = { "Hint", "Undo", "Shuffle" };
-
-    /// <summary>Closes the first notice; the daily reward comes after it.</summary>
-    private static GameRun Lobby(string dataDir = null)
-    {
-        GameRun run = new GameRun(dataDir).ToLobby();
-        run.Do("tap " + Notice + "/Close", "wait 2");
-        return run;
-    }
 
     /// <summary>Reads what the shown daily reward offers (hints, undos, shuffles) and takes it with OK.</summary>
     private static int[] TakeDaily(GameRun run)
@@ -55,7 +48,7 @@ public class PopupTests
     [Fact]
     public void Job22_DailyRewardGrantsItsItems()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby(null, false);
         Assert.Contains("\"Daily Reward\"", run.Shown(Daily));
         int[] granted = TakeDaily(run);
         Assert.DoesNotContain(Daily, run.Shown("UIRoot/Popups/Daily"));
@@ -65,7 +58,7 @@ public class PopupTests
     [Fact]
     public void DailyRewardIsDueOnceADay()
     {
-        GameRun first = Lobby();
+        GameRun first = GameRun.Lobby(null, false);
         TakeDaily(first);
 
         // Started again the same day: neither the notice nor the reward is due.
@@ -75,7 +68,7 @@ public class PopupTests
 
         // Back more than a day after the reward came due: the notice, then the reward again.
         SaveTimesAsOf(DateTime.UtcNow.AddHours(-25));
-        GameRun later = Lobby(first.DataDir);
+        GameRun later = GameRun.Lobby(first.DataDir, false);
         Assert.Contains("\"Daily Reward\"", later.Shown(Daily));
     }
 
@@ -98,7 +91,7 @@ public class PopupTests
     [Fact]
     public void Job24_ShopShowsPricesAndAsksTheStore()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby(null, false);
         TakeDaily(run);
         run.Do("tap UIRoot/HUD/BottomButtons/Shop", "wait 1");
         string shown = run.Shown(Shop);
@@ -118,7 +111,7 @@ public class PopupTests
     [Fact]
     public void PurchaseGrantsItsPackOnlyWhenPaid()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby(null, false);
         int[] daily = TakeDaily(run);
         run.Do("tap UIRoot/HUD/BottomButtons/Shop", "wait 1");
 
@@ -147,7 +140,7 @@ public class PopupTests
     [Fact]
     public void Job25_HelpOpensClosesAndStopsTheClock()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby(null, false);
         TakeDaily(run);
         // In play the game's time stands still while help is open.
         run.Do("tap", "wait 4", "tap UIRoot/HUD/GameButtons/Help");
@@ -158,5 +151,42 @@ public class PopupTests
         run.Do("tap UIRoot/Popups/Help/Popup/Close", "wait 2");
         Assert.DoesNotContain("UIRoot/Popups/Help/Popup", run.Shown("UIRoot/Popups/Help"));
         Assert.NotEqual(before, run.Shown("UIRoot/TopInfo/Time/Label"));
+    }
+
+    [Fact]
+    public void Job26_ReviewOnEveryThirdFinishedGameRateOpensMarket()
+    {
+        GameRun.WithDatabase(info => info["BuildLevel"]["0"] = GameRun.DearLevels, () =>
+        {
+            GameRun run = GameRun.Deal().Win();
+            Assert.DoesNotContain("Review/Popup", run.Next().Win().Shown(Review));
+            Assert.Contains("Review/Popup/Rate", run.Next().Win().Shown(Review));
+            run.Do("tap " + Review + "/Popup/Rate", "wait 1");
+            Assert.True(run.Printed("[url] market://details?id=com.example.solitaire"));
+            Assert.DoesNotContain("Review/Popup", run.Shown(Review));
+        });
+    }
+
+    [Fact]
+    public void ReviewLaterAsksAgainNeverStopsForGood()
+    {
+        GameRun run = GameRun.Lobby();
+        foreach (string answer in new[] { "Later", "Never" })
+        {
+            StageManager.Instance.CheckReview();
+            StageManager.Instance.CheckReview();
+            Assert.DoesNotContain("Review/Popup", run.Shown(Review));
+            StageManager.Instance.CheckReview();
+            Assert.Contains("Review/Popup/" + answer, run.Shown(Review));
+            run.Do("tap " + Review + "/Popup/" + answer, "wait 1");
+            Assert.False(run.Printed("[url]"));
+            Assert.DoesNotContain("Review/Popup", run.Shown(Review));
+        }
+        run = GameRun.Lobby(run.DataDir);
+        for (int i = 0; i < 3; i++)
+        {
+            StageManager.Instance.CheckReview();
+        }
+        Assert.DoesNotContain("Review/Popup", run.Shown(Review));
     }
 }

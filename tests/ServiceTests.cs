@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>Jobs 20, 21, 27–31: rewarded and interstitial ads, banner, games services, share, Facebook, analytics.</summary>
@@ -10,36 +7,10 @@ public class ServiceTests
 {
     private const string Panel = "GameManager/SystemUIRoot/MessagePanel";
 
-    /// <summary>The lobby with the start's notice and daily popups closed.</summary>
-    private static GameRun Lobby()
-    {
-        return new GameRun().ToLobby().Do("tap UIRoot/Popups/Notice/Popup/Close", "wait 1", "tap UIRoot/Popups/Daily/Popup/Ok", "wait 1");
-    }
-
-    /// <summary>Runs body with the online database's values changed (GAME_DATABASE).</summary>
-    private static void WithDatabase(Action<JObject> change, Action body)
-    {
-        string root = UnityEngine.Engine.RootDir;
-        JObject data = JObject.Parse(File.ReadAllText(Path.Combine(root, "stubs", "database.json")));
-        change((JObject)data["GameInfo"]);
-        string file = Path.Combine(Path.GetTempPath(), "game-db-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(file, data.ToString());
-        Environment.SetEnvironmentVariable("GAME_DATABASE", file);
-        try
-        {
-            body();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_DATABASE", null);
-            File.Delete(file);
-        }
-    }
-
     [Fact]
     public void Job20_RewardedAdGrantsFreePointsAndStartsCooldown()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         Assert.Contains("\"+2,000\"", run.Shown("UIRoot/HUD/Lobby/AdsPoint"));
         run.Do("tap UIRoot/HUD/Lobby/AdsPoint", "wait 1");
         Assert.True(run.Printed("[ad] adcolony shown"));
@@ -50,9 +21,9 @@ public class ServiceTests
     [Fact]
     public void Job27_BannerAndInterstitialOnReturnUnlessNoAdsBought()
     {
-        WithDatabase(info => info["Aos"]["FocusAdmobNewDelay"] = 0, () =>
+        GameRun.WithDatabase(info => info["Aos"]["FocusAdmobNewDelay"] = 0, () =>
         {
-            GameRun run = Lobby();
+            GameRun run = GameRun.Lobby();
             Assert.True(run.Printed("[ad] banner shown"));
             run.Do("focus off", "wait 1", "focus on", "wait 1");
             Assert.True(run.Printed("[ad] interstitial shown"));
@@ -79,13 +50,13 @@ public class ServiceTests
     public void InterstitialOnEveryFullBannerCountPlusOneDeal()
     {
         Assert.Equal("4", AdDeals(3));
-        WithDatabase(info => info["Aos"]["FullBannerCount"] = 1, () => Assert.Equal("2,4", AdDeals(1)));
+        GameRun.WithDatabase(info => info["Aos"]["FullBannerCount"] = 1, () => Assert.Equal("2,4", AdDeals(1)));
     }
 
     /// <summary>Deals 4 games (a tap on the lobby, then Retry) and lists the deals an interstitial came before.</summary>
     private static string AdDeals(int fullBannerCount)
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         System.Collections.Generic.List<int> shown = new System.Collections.Generic.List<int>();
         for (int deal = 1; deal <= 4; deal++)
         {
@@ -109,7 +80,7 @@ public class ServiceTests
     [Fact]
     public void Job21_EveryThirdNewGameWithPointsAnAdDoublesThem()
     {
-        GameRun run = Lobby().Do("tap", "wait 4");
+        GameRun run = GameRun.Lobby().Do("tap", "wait 4");
         for (int game = 1; game <= 4; game++)
         {
             for (int column = 0; column < 7; column++)
@@ -143,7 +114,7 @@ public class ServiceTests
     [Fact]
     public void Job28_LeaderboardAndAchievementsAfterSignIn()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         Assert.True(run.Printed("[social] signed in"));
         run.Do("tap UIRoot/HUD/BottomButtons/Ranking", "wait 1", "tap UIRoot/HUD/BottomButtons/Achieve", "wait 1");
         Assert.True(run.Printed("[social] leaderboard opened"));
@@ -153,7 +124,7 @@ public class ServiceTests
     [Fact]
     public void Job29_ShareSendsBoardPictureAndRewardsOnReturn()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         Assert.Contains("Share/Icon", run.Shown("UIRoot/HUD/BottomButtons"));
         run.Do("tap UIRoot/HUD/BottomButtons/Share", "wait 1");
         Assert.Matches(new Regex(@"\[share\] .+ \| market://details\?id=com\.example\.solitaire \| .+ / image \d+x\d+"), string.Join("\n", run.Lines));
@@ -164,7 +135,7 @@ public class ServiceTests
     [Fact]
     public void ShareRewardOnlyOnceADay()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         run.Do("tap UIRoot/HUD/BottomButtons/Share", "wait 1", "focus off", "wait 1", "focus on", "wait 1", "tap " + Panel + "/Ok", "wait 5");
         Assert.DoesNotContain("Share/Icon", run.Shown("UIRoot/HUD/BottomButtons"));
         run.Do("tap UIRoot/HUD/BottomButtons/Share", "wait 1", "focus off", "wait 1", "focus on", "wait 1");
@@ -179,7 +150,7 @@ public class ServiceTests
     [Fact]
     public void Job30_FacebookAtLaunchAndPageAndMarketButtons()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         Assert.True(run.Printed("[facebook] activate app"));
         run.Do("tap UIRoot/HUD/BottomButtons/Facebook", "wait 1", "tap UIRoot/HUD/BottomButtons/Review", "wait 1");
         Assert.True(run.Printed("[url] https://www.facebook.com/example"));
@@ -189,9 +160,34 @@ public class ServiceTests
     [Fact]
     public void Job31_LoginAtStartAndFreePointsEvent()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         Assert.True(run.Printed("[analytics] login"));
         run.Do("tap UIRoot/HUD/Lobby/AdsPoint", "wait 1");
         Assert.True(run.Printed("[adjust] ADJUST_EVENT_TOKEN_3"));
+    }
+
+    [Fact]
+    public void Job28_BestScoreReportedOnWin()
+    {
+        Assert.True(GameRun.Deal().Win(false).Printed("[social] score 5410 -> "));
+    }
+
+    [Fact]
+    public void Job31_WonDealUploadedWhenSaveDeckSet()
+    {
+        GameRun.WithDatabase(info => info["CompleteThreeCard"] = 1, () =>
+        {
+            Assert.True(GameRun.Deal().Win(false).Printed("[database] update CardDeck/ThreeCard/"));
+        });
+    }
+
+    [Fact]
+    public void NoUploadWithoutSaveDeckOrBeforeThePreSolvedDecksAreDone()
+    {
+        Assert.False(GameRun.Deal().Win(false).Printed("[database]"));
+        GameRun.WithDatabase(info => { info["CompleteThreeCard"] = 1; info["SaveDeck"] = 0; }, () =>
+        {
+            Assert.False(GameRun.Deal().Win(false).Printed("[database]"));
+        });
     }
 }

@@ -23,12 +23,6 @@ public class StartTests
         return run;
     }
 
-    /// <summary>The lobby of a started game with the start's notice and daily popups closed.</summary>
-    private static GameRun Lobby(string dataDir = null)
-    {
-        return new GameRun(dataDir).ToLobby().Do("key escape", "wait 1", "tap UIRoot/Popups/Daily/Popup/Ok", "wait 1");
-    }
-
     private static float Mixer(string name)
     {
         float value;
@@ -100,7 +94,7 @@ public class StartTests
     [Fact]
     public void SettingsPopupSwitchesSoundLanguageAndCardSide()
     {
-        GameRun run = Lobby().Do("tap UIRoot/HUD/Lobby/Config", "wait 1");
+        GameRun run = GameRun.Lobby().Do("tap UIRoot/HUD/Lobby/Config", "wait 1");
         Assert.Contains("\"ENGLISH\"", run.Shown(Config + "Language"));
         run.Do("tap " + Config + "Bgm", "tap " + Config + "Effect");
         Assert.Equal(-80.0f, Mixer("BGM"));
@@ -132,7 +126,7 @@ public class StartTests
     [Fact]
     public void BackKeyClosesNewestPopupAsksToQuitAndPausesPlay()
     {
-        GameRun run = Lobby().Do("tap UIRoot/HUD/Lobby/Config", "wait 1", "key escape", "wait 1");
+        GameRun run = GameRun.Lobby().Do("tap UIRoot/HUD/Lobby/Config", "wait 1", "key escape", "wait 1");
         Assert.Null(Host.Find(Config + "Close"));
         run.Do("key escape", "wait 1");
         Assert.Contains("\"Quit the game?\"", run.Shown(Panel));
@@ -145,7 +139,7 @@ public class StartTests
         run.Do("key escape", "wait 3", "key escape", "wait 1", "tap " + Panel + "/Yes");
         Assert.True(run.Printed("[quit]"));
 
-        run = Lobby().Do("tap", "wait 4", "key escape", "wait 1");
+        run = GameRun.Lobby().Do("tap", "wait 4", "key escape", "wait 1");
         Assert.Contains("\"Resume\"", run.Shown("UIRoot/Popups/Pause"));
         run.Do("tap UIRoot/Popups/Pause/Resume", "wait 1");
         Assert.Null(Host.Find("UIRoot/Popups/Pause"));
@@ -157,7 +151,7 @@ public class StartTests
     [Fact]
     public void PlayerDataSurvivesRestart()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         run.Do("tap UIRoot/HUD/Lobby/Config", "tap " + Config + "Bgm", "tap " + Config + "LanguageLeft",
             "tap " + Config + "DirectionLeft", "tap " + Config + "Close", "wait 1");
         PlayData data = GameManager.Instance._playData;

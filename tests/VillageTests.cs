@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,40 +9,6 @@ public class VillageTests
     private const string Grid = "UIRoot/Village/ScrollRoot/ScrollView/Grid/";
     private const string Stone = Grid + "Age0/Village/";
     private const string Title = "UIRoot/Village/ScrollRoot/AgeTitle";
-
-    /// <summary>The lobby with the start's notice and daily popups closed.</summary>
-    private static GameRun Lobby(string dataDir = null)
-    {
-        GameRun run = new GameRun(dataDir).ToLobby();
-        if (run.Shown("UIRoot/Popups/Notice").Contains("Notice/Popup"))
-        {
-            run.Do("tap UIRoot/Popups/Notice/Popup/Close", "wait 1");
-        }
-        if (run.Shown("UIRoot/Popups/Daily").Contains("Daily/Popup"))
-        {
-            run.Do("tap UIRoot/Popups/Daily/Popup/Ok", "wait 1");
-        }
-        return run;
-    }
-
-    /// <summary>Runs body with the online database's values changed (GAME_DATABASE).</summary>
-    private static void WithDatabase(Action<JObject> change, Action body)
-    {
-        JObject data = JObject.Parse(File.ReadAllText(Path.Combine(Engine.RootDir, "stubs", "database.json")));
-        change((JObject)data["GameInfo"]);
-        string file = Path.Combine(Path.GetTempPath(), "game-db-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(file, data.ToString());
-        Environment.SetEnvironmentVariable("GAME_DATABASE", file);
-        try
-        {
-            body();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("GAME_DATABASE", null);
-            File.Delete(file);
-        }
-    }
 
     /// <summary>The free points of a rewarded ad, cashed into the village.</summary>
     private static void FreePoints(GameRun run)
@@ -76,7 +39,7 @@ public class VillageTests
     [Fact]
     public void Job18_PointsFlyToGaugeAndTappedFullGaugeBuildsStructure()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         Assert.Contains("\"Stone Age 0 / [CBCACA]9[-]\"", run.Shown(Title));
         FreePoints(run);
         Assert.Contains("\"100%\" (hidden)", Gauge(run, Stone, 0));
@@ -92,9 +55,9 @@ public class VillageTests
     [Fact]
     public void Job19_BalloonComesAfterDelayInPlayAndGivesRandomItem()
     {
-        WithDatabase(info => info["BalloonDelay"] = 5, () =>
+        GameRun.WithDatabase(info => info["BalloonDelay"] = 5, () =>
         {
-            GameRun run = Lobby().Do("wait 10");
+            GameRun run = GameRun.Lobby().Do("wait 10");
             Assert.DoesNotContain("UIRoot/HUD/Balloon", run.Shown("UIRoot/HUD"));
             run.Do("tap", "wait 3");
             Assert.DoesNotContain("UIRoot/HUD/Balloon", run.Shown("UIRoot/HUD"));
@@ -112,10 +75,10 @@ public class VillageTests
     [Fact]
     public void LevelRequirementMetExactlyThenLeftoverPointsGoToNextLevelAndAreSaved()
     {
-        WithDatabase(info => info["BuildLevel"]["0"] = "100,1500,1000,400,500,600,700,800,1000", () =>
+        GameRun.WithDatabase(info => info["BuildLevel"]["0"] = "100,1500,1000,400,500,600,700,800,1000", () =>
         {
             // 100 share points meet the hut's 100 exactly: nothing is left for the next level.
-            GameRun run = Lobby();
+            GameRun run = GameRun.Lobby();
             SharePoints(run);
             Assert.Contains("\"100%\" (hidden)", Gauge(run, Stone, 0));
             Build(run, Stone, 0);
@@ -128,7 +91,7 @@ public class VillageTests
             Assert.Contains("\"50%\"", Gauge(run, Stone, 2));
 
             // The game saved the progress: a new start shows it again.
-            run = Lobby(run.DataDir);
+            run = GameRun.Lobby(run.DataDir);
             Assert.Contains("\"50%\"", Gauge(run, Stone, 2));
             Assert.Contains(Stone + "Level1 [1]\n", run.Shown(Stone + "Level1") + "\n");
         });
@@ -137,9 +100,9 @@ public class VillageTests
     [Fact]
     public void LastLevelCompletesAgeWithFireworksAndUnlocksNextAge()
     {
-        WithDatabase(info => info["BuildLevel"]["0"] = "10,10,10,10,10,10,10,10,10", () =>
+        GameRun.WithDatabase(info => info["BuildLevel"]["0"] = "10,10,10,10,10,10,10,10,10", () =>
         {
-            GameRun run = Lobby();
+            GameRun run = GameRun.Lobby();
             Assert.Contains("Age1/Lock \"Middle Ages\"", run.Shown(Grid + "Age1"));
             SharePoints(run);
             for (int i = 0; i < 8; i++)
@@ -152,6 +115,7 @@ public class VillageTests
             run.Do("wait 3");
             Assert.True(GameObject.Find("Effects/FireWorks").GetComponent<ParticleSystem>().isPlaying);
             run.Do("wait 5");
+            Assert.True(run.Printed("[adjust] ADJUST_EVENT_TOKEN_0"));
 
             // The next age is current: its title, music's card skin and an empty village.
             Assert.Contains("\"Middle Ages 0 / [CBCACA]9[-]\"", run.Shown(Title));
@@ -165,7 +129,7 @@ public class VillageTests
             Assert.Contains("Stock [0_Refresh]", run.Shown("UIRoot/CardTable/Stock"));
 
             // The game saved it all: a new start opens on the age last browsed, the next one unlocked.
-            run = Lobby(run.DataDir);
+            run = GameRun.Lobby(run.DataDir);
             Assert.Contains(Stone + "Level8 [8]\n", run.Shown(Stone + "Level8") + "\n");
             Assert.Matches(new Regex("Age1/Lock \"[^\"]*\" \\(hidden\\)"), run.Shown(Grid + "Age1"));
             run.Do("tap UIRoot/HUD/RightArrow", "wait 2");
@@ -176,7 +140,7 @@ public class VillageTests
     [Fact]
     public void ArrowsBrowseToLockedAndComingSoonAges()
     {
-        GameRun run = Lobby();
+        GameRun run = GameRun.Lobby();
         Assert.DoesNotContain("LeftArrow", run.Shown("UIRoot/HUD"));
         run.Do("tap UIRoot/HUD/RightArrow", "wait 2");
         Assert.Contains("AgeTitle \"Stone Age 0 / [CBCACA]9[-]\" (hidden)", run.Shown(Title));
