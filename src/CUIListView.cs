@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// A row (or column) of items made from one prefab under a scroll view. Init makes one item for
+/// A row of items made from one prefab under a horizontal scroll view. Init makes one item for
 /// each of OnGetItemCount() and hands each to OnUpdateItem; SetFocusOnCenter springs the scroll
 /// view until an item is in the middle, through the UICenterOnChild that also centres the items
 /// after a drag. The items are children of the UICenterOnChild's object, _itemSpacing apart.
@@ -24,23 +24,12 @@ public class CUIListView : MonoBehaviour
     private StringBuilder _sb = new StringBuilder();
 
     /// <summary>
-    /// Removes the items of an earlier Init, then makes the items at once, so GetItem answers as
-    /// soon as this returns.
+    /// Makes the items at once, so GetItem answers as soon as this returns.
     /// </summary>
     public void Init()
     {
-        for (int i = 0; i < _items.Count; i++)
-        {
-            if (_items[i].m_GameObject != null)
-            {
-                Destroy(_items[i].m_GameObject);
-            }
-        }
-        _items.Clear();
-
-        int count = OnGetItemCount != null ? OnGetItemCount() : 0;
+        int count = OnGetItemCount();
         Transform parent = _centerOnChild.transform;
-        bool horizontal = _scrollView.movement == UIScrollView.Movement.Horizontal;
 
         for (int i = 0; i < count; i++)
         {
@@ -50,7 +39,7 @@ public class CUIListView : MonoBehaviour
 
             Transform tr = go.transform;
             tr.parent = parent;
-            tr.localPosition = horizontal ? new Vector3(i * _itemSpacing, 0.0f, 0.0f) : new Vector3(0.0f, -i * _itemSpacing, 0.0f);
+            tr.localPosition = new Vector3(i * _itemSpacing, 0.0f, 0.0f);
             tr.localRotation = Quaternion.identity;
             tr.localScale = Vector3.one;
 
@@ -59,22 +48,12 @@ public class CUIListView : MonoBehaviour
             item.m_GameObject = go;
             _items.Add(item);
 
-            if (OnUpdateItem != null)
-            {
-                OnUpdateItem(i, go);
-            }
+            OnUpdateItem(i, go);
         }
     }
 
-    /// <summary>
-    /// The item at index, or null outside the list.
-    /// </summary>
     public GameObject GetItem(int index)
     {
-        if (index < 0 || index >= _items.Count)
-        {
-            return null;
-        }
         return _items[index].m_GameObject;
     }
 
@@ -83,56 +62,27 @@ public class CUIListView : MonoBehaviour
         return _items;
     }
 
-    public void SetFocusOnCenter(int index)
-    {
-        SetFocusOnCenter(index, null);
-    }
-
     /// <summary>
-    /// Springs the item at index to the middle; onFinished runs when the spring comes to rest
-    /// (after the centre-on-child's own onFinished), or at once when nothing has to move. A later
-    /// call before that takes over the spring, and the earlier onFinished is not run. The spring
-    /// strength is UIVillage's _strength as it is during this call.
+    /// Springs the item at index to the middle; onFinished runs when the spring comes to rest,
+    /// after the centre-on-child's own onFinished. A later call before that takes over the spring,
+    /// and the earlier onFinished is not run. The spring strength is UIVillage's _strength as it
+    /// is during this call.
     /// </summary>
-    public void SetFocusOnCenter(int index, Action onFinished)
+    public void SetFocusOnCenter(int index, Action onFinished = null)
     {
-        GameObject go = GetItem(index);
-        if (go == null)
-        {
-            _sb.Length = 0;
-            _sb.Append("CUIListView: no item ").Append(index).Append(" to focus");
-            Debug.LogWarning(_sb.ToString());
-            return;
-        }
+        _centerOnChild.springStrength = SingletonMonoBehaviour<UIVillage>.Instance._strength;
+        _centerOnChild.CenterOn(GetItem(index).transform);
 
-        UIVillage village = SingletonMonoBehaviour<UIVillage>.Instance;
-        if (village != null && village._strength > 0.0f)
+        if (onFinished != null)
         {
-            _centerOnChild.springStrength = village._strength;
-        }
-        _centerOnChild.CenterOn(go.transform);
-
-        if (onFinished == null)
-        {
-            return;
-        }
-
-        SpringPanel spring = _scrollView.GetComponent<SpringPanel>();
-        if (spring != null && spring.enabled)
-        {
-            var centred = spring.onFinished;
+            // CenterOn has just begun the spring with the centre-on-child's onFinished.
+            SpringPanel spring = _scrollView.GetComponent<SpringPanel>();
+            SpringPanel.OnFinished centred = spring.onFinished;
             spring.onFinished = delegate
             {
-                if (centred != null)
-                {
-                    centred();
-                }
+                centred();
                 onFinished();
             };
-        }
-        else
-        {
-            onFinished();
         }
     }
 }

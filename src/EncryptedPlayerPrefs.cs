@@ -5,10 +5,10 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// PlayerPrefs with hidden names and sealed values. The crypto keys are derived from keys (set by
+/// PlayerPrefs with hidden names and sealed values, under a key made from keys (set by
 /// GameManager.Awake): a stored name is a keyed hash of the name, and a stored value is the text
-/// encrypted with AES under a fresh IV and sealed with an HMAC, so a value edited by hand or saved
-/// under other keys reads as missing.
+/// encrypted with AES under a fresh IV and sealed with a keyed hash, so a value edited by hand or
+/// saved under other keys reads as missing.
 /// </summary>
 public static class EncryptedPlayerPrefs
 {
@@ -17,12 +17,10 @@ public static class EncryptedPlayerPrefs
     private const int _ivSize = 16;
     private const int _macSize = 32;
 
-    // The derived keys are remade whenever keys holds other text than when they were made, as
-    // the callers fill the array after assigning it.
-    private static string _derivedFrom;
-    private static byte[] _nameKey;
-    private static byte[] _valueKey;
-    private static byte[] _macKey;
+    // The key is made again when GameManager.Awake hands over a new keys array; it fills the
+    // array before any read or write.
+    private static string[] _keysUsed;
+    private static byte[] _key;
 
     public static bool HasKey(string key)
     {
@@ -35,15 +33,10 @@ public static class EncryptedPlayerPrefs
         PlayerPrefs.Save();
     }
 
-    public static int GetInt(string key, int defaultValue = 0)
+    public static int GetInt(string key)
     {
         string text = Read(key);
-        int value;
-        if (text != null && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-        {
-            return value;
-        }
-        return defaultValue;
+        return text == null ? 0 : int.Parse(text, CultureInfo.InvariantCulture);
     }
 
     public static void SetInt(string key, int value)
@@ -51,15 +44,14 @@ public static class EncryptedPlayerPrefs
         Write(key, value.ToString(CultureInfo.InvariantCulture));
     }
 
-    public static string GetString(string key, string defaultValue = "")
+    public static string GetString(string key)
     {
-        string text = Read(key);
-        return text ?? defaultValue;
+        return Read(key) ?? string.Empty;
     }
 
     public static void SetString(string key, string value)
     {
-        Write(key, value ?? string.Empty);
+        Write(key, value);
     }
 
     private static string Read(string key)
@@ -85,104 +77,58 @@ public static class EncryptedPlayerPrefs
 
     private static string StoredName(string key)
     {
-        DeriveKeys();
-        using (HMACSHA256 hmac = new HMACSHA256(_nameKey))
-        {
-            return Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(key)));
-        }
+        return Convert.ToHexString(HMACSHA256.HashData(Key(), Encoding.UTF8.GetBytes(key)));
     }
 
-    // Stored form: base64 of IV, cipher text, then the HMAC of both.
+    // Stored form: base64 of IV, cipher text, then the keyed hash of both.
     private static string Encrypt(string text)
     {
-        DeriveKeys();
         using (Aes aes = Aes.Create())
         {
-            aes.Key = _valueKey;
-            aes.GenerateIV();
-            byte[] cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(text), aes.IV, PaddingMode.PKCS7);
-
-            byte[] sealedData = new byte[_ivSize + cipher.Length + _macSize];
-            Buffer.BlockCopy(aes.IV, 0, sealedData, 0, _ivSize);
-            Buffer.BlockCopy(cipher, 0, sealedData, _ivSize, cipher.Length);
-            byte[] mac = Mac(sealedData, _ivSize + cipher.Length);
-            Buffer.BlockCopy(mac, 0, sealedData, _ivSize + cipher.Length, _macSize);
-            return Convert.ToBase64String(sealedData);
+            aes.Key = Key();
+            byte[] cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(text), aes.IV);
+            int length = _ivSize + cipher.Length;
+            byte[] data = new byte[length + _macSize];
+            aes.IV.CopyTo(data, 0);
+            cipher.CopyTo(data, _ivSize);
+            HMACSHA256.HashData(_key, data.AsSpan(0, length), data.AsSpan(length));
+            return Convert.ToBase64String(data);
         }
     }
 
     // Null when the text is not base64, too short, or its seal does not match these keys.
     private static string Decrypt(string stored)
     {
-        DeriveKeys();
-        byte[] sealedData;
+        byte[] data;
         try
         {
-            sealedData = Convert.FromBase64String(stored ?? string.Empty);
+            data = Convert.FromBase64String(stored);
         }
         catch (FormatException)
         {
             return null;
         }
 
-        int cipherLength = sealedData.Length - _ivSize - _macSize;
-        if (cipherLength <= 0)
-        {
-            return null;
-        }
-
-        byte[] mac = Mac(sealedData, _ivSize + cipherLength);
-        if (!CryptographicOperations.FixedTimeEquals(mac, new ReadOnlySpan<byte>(sealedData, _ivSize + cipherLength, _macSize)))
+        int length = data.Length - _macSize;
+        if (length <= _ivSize || !HMACSHA256.HashData(Key(), data.AsSpan(0, length)).AsSpan().SequenceEqual(data.AsSpan(length)))
         {
             return null;
         }
 
         using (Aes aes = Aes.Create())
         {
-            aes.Key = _valueKey;
-            try
-            {
-                byte[] plain = aes.DecryptCbc(new ReadOnlySpan<byte>(sealedData, _ivSize, cipherLength),
-                                              new ReadOnlySpan<byte>(sealedData, 0, _ivSize), PaddingMode.PKCS7);
-                return Encoding.UTF8.GetString(plain);
-            }
-            catch (CryptographicException)
-            {
-                return null;
-            }
+            aes.Key = _key;
+            return Encoding.UTF8.GetString(aes.DecryptCbc(data.AsSpan(_ivSize, length - _ivSize), data.AsSpan(0, _ivSize)));
         }
     }
 
-    private static byte[] Mac(byte[] data, int length)
+    private static byte[] Key()
     {
-        using (HMACSHA256 hmac = new HMACSHA256(_macKey))
+        if (_keysUsed != keys)
         {
-            return hmac.ComputeHash(data, 0, length);
+            _key = SHA256.HashData(Encoding.UTF8.GetBytes(string.Join("\n", keys)));
+            _keysUsed = keys;
         }
-    }
-
-    private static void DeriveKeys()
-    {
-        // Each key is written with its length first, so ("ab", "c") and ("a", "bc") differ.
-        StringBuilder sb = new StringBuilder();
-        if (keys != null)
-        {
-            for (int i = 0; i < keys.Length; i++)
-            {
-                string part = keys[i] ?? string.Empty;
-                sb.Append(part.Length).Append(':').Append(part).Append(';');
-            }
-        }
-        string material = sb.ToString();
-        if (_nameKey != null && material == _derivedFrom)
-        {
-            return;
-        }
-
-        byte[] secret = Encoding.UTF8.GetBytes(material);
-        _nameKey = HKDF.DeriveKey(HashAlgorithmName.SHA256, secret, 32, null, Encoding.UTF8.GetBytes("EncryptedPlayerPrefs name"));
-        _valueKey = HKDF.DeriveKey(HashAlgorithmName.SHA256, secret, 32, null, Encoding.UTF8.GetBytes("EncryptedPlayerPrefs value"));
-        _macKey = HKDF.DeriveKey(HashAlgorithmName.SHA256, secret, 32, null, Encoding.UTF8.GetBytes("EncryptedPlayerPrefs seal"));
-        _derivedFrom = material;
+        return _key;
     }
 }

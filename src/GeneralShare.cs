@@ -5,18 +5,8 @@ using UnityEngine;
 /// </summary>
 public class GeneralShare : SingletonMonoBehaviour<GeneralShare>
 {
-    protected override void Awake()
-    {
-        base.Awake();
-    }
-
     public void shareImageWithText(string title, string text, Texture2D image)
     {
         Share.ShareSheet.Share(title, text, image);
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
     }
 }

@@ -48,18 +48,13 @@ public class InappManager
     /// </summary>
     public void Init()
     {
-        _products = new List<StoreProduct>();
         InAppStore.Connect(_productIds, OnStoreReady);
     }
 
     private void OnStoreReady(List<StoreProduct> products)
     {
-        _products = (null == products) ? new List<StoreProduct>() : products;
-
-        if (null != SingletonMonoBehaviour<UIShop>.Instance)
-        {
-            SingletonMonoBehaviour<UIShop>.Instance.RefreshPrice();
-        }
+        _products = products;
+        SingletonMonoBehaviour<UIShop>.Instance.RefreshPrice();
     }
 
     /// <summary>
@@ -83,44 +78,28 @@ public class InappManager
     /// </summary>
     public void InappPurchase(PURCHASE_KIND kind)
     {
-        string productId = GetProductId(kind);
-        StoreProduct product = FindProduct(productId);
+        string productId = _productIds[(int)kind];
+        StoreProduct product = _products.Find(p => p.id == productId);
 
-        if (null == product)
+        InAppStore.Purchase(productId, (string answeredId, bool isPaid) =>
         {
-            _sb.Length = 0;
-            _sb.AppendFormat("InappPurchase: no store product for {0}", kind);
-            Debug.LogWarning(_sb.ToString());
-            return;
-        }
-
-        InAppStore.Purchase(product.id, (string answeredId, bool isPaid) =>
-        {
-            OnPurchaseAnswer(kind, product, answeredId, isPaid);
+            if (isPaid)
+            {
+                OnPaid(kind, product);
+            }
         });
     }
 
-    private void OnPurchaseAnswer(PURCHASE_KIND kind, StoreProduct product, string answeredId, bool isPaid)
+    private void OnPaid(PURCHASE_KIND kind, StoreProduct product)
     {
-        if (!isPaid || answeredId != product.id)
-        {
-            return;
-        }
-
         GrantPack(kind);
 
-        if (null != SingletonMonoBehaviour<UIShop>.Instance)
-        {
-            SingletonMonoBehaviour<UIShop>.Instance.RefreshNoAds();
-            SingletonMonoBehaviour<UIShop>.Instance.RefreshOneCard();
-        }
+        SingletonMonoBehaviour<UIShop>.Instance.RefreshNoAds();
+        SingletonMonoBehaviour<UIShop>.Instance.RefreshOneCard();
 
-        if (null != SingletonMonoBehaviour<IngameUIController>.Instance)
-        {
-            SingletonMonoBehaviour<IngameUIController>.Instance.SetHint();
-            SingletonMonoBehaviour<IngameUIController>.Instance.SetUndo();
-            SingletonMonoBehaviour<IngameUIController>.Instance.SetShuffle();
-        }
+        SingletonMonoBehaviour<IngameUIController>.Instance.SetHint();
+        SingletonMonoBehaviour<IngameUIController>.Instance.SetUndo();
+        SingletonMonoBehaviour<IngameUIController>.Instance.SetShuffle();
 
         SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
 
@@ -140,10 +119,7 @@ public class InappManager
         {
             case PURCHASE_KIND.NOADS:
                 playData.SetNoBanner(true);
-                if (null != SingletonMonoBehaviour<AdmobManager>.Instance)
-                {
-                    SingletonMonoBehaviour<AdmobManager>.Instance.SetBanner(false);
-                }
+                SingletonMonoBehaviour<AdmobManager>.Instance.SetBanner(false);
                 break;
             case PURCHASE_KIND.ONECARD:
                 playData.SetCardSwitchItem(true);
@@ -169,36 +145,6 @@ public class InappManager
         }
     }
 
-    private string GetProductId(PURCHASE_KIND kind)
-    {
-        int index = (int)kind;
-
-        if (index < 0 || index >= _productIds.Length)
-        {
-            return null;
-        }
-
-        return _productIds[index];
-    }
-
-    private StoreProduct FindProduct(string productId)
-    {
-        if (null == productId)
-        {
-            return null;
-        }
-
-        for (int i = 0; i < _products.Count; ++i)
-        {
-            if (_products[i].id == productId)
-            {
-                return _products[i];
-            }
-        }
-
-        return null;
-    }
-
     /// <summary>
     /// The currency of a store price string: "$0.99" gives USD, another symbol is passed on as written.
     /// </summary>
@@ -206,15 +152,12 @@ public class InappManager
     {
         _sb.Length = 0;
 
-        if (null != priceString)
+        for (int i = 0; i < priceString.Length; ++i)
         {
-            for (int i = 0; i < priceString.Length; ++i)
+            char c = priceString[i];
+            if (!char.IsDigit(c) && c != '.' && c != ',' && !char.IsWhiteSpace(c))
             {
-                char c = priceString[i];
-                if (!char.IsDigit(c) && c != '.' && c != ',' && !char.IsWhiteSpace(c))
-                {
-                    _sb.Append(c);
-                }
+                _sb.Append(c);
             }
         }
 

@@ -114,7 +114,6 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
     private const int _pointPerFlying = 50;
     private const int _maxFlyingCount = 10;
     private const float _flyingInterval = 0.08f;
-    private const float _flyingTimeout = 5.0f;
     /// <summary>
     /// The win animation runs at least this long before the result popup shows.
     /// </summary>
@@ -139,10 +138,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
     {
         base.Awake();
 
-        if (null != _adsPointButton)
-        {
-            _adsPointClick = _adsPointButton.GetComponent<UIButtonClick>();
-        }
+        _adsPointClick = _adsPointButton.GetComponent<UIButtonClick>();
     }
 
     /// <summary>
@@ -161,7 +157,6 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
         _balloonTime = SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._balloonDelayValue;
 
         _youWinSpr.enabled = false;
-        _balloonObj.SetActive(false);
         _goodjobObj.SetActive(false);
         _buildCompleteLabel.enabled = false;
         _pausePopup.SetActive(false);
@@ -212,12 +207,8 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
                 break;
         }
 
-        // The balloon shows only in play.
-        bool showBalloon = _isBalloonOn && SingletonMonoBehaviour<StageManager>.Instance._gameStatus == GAME_STATUS.PLAY;
-        if (_balloonObj.activeSelf != showBalloon)
-        {
-            _balloonObj.SetActive(showBalloon);
-        }
+        // The balloon shows only in play; everything else sets _isBalloonOn alone.
+        _balloonObj.SetActive(_isBalloonOn && SingletonMonoBehaviour<StageManager>.Instance._gameStatus == GAME_STATUS.PLAY);
     }
 
     #region score, time, mode, items
@@ -233,25 +224,30 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
     public void SetScore(int score)
     {
-        _sb.Length = 0;
-        _sb.AppendFormat("{0:#,##0}", score);
-        _scoreLabel.text = _sb.ToString();
+        SetNumber(_scoreLabel, score);
     }
 
     public void SetTime(float time)
     {
-        _sb.Length = 0;
-        AppendTime(_sb, time);
-        _timeLabel.text = _sb.ToString();
+        SetTime(_timeLabel, time);
     }
 
     /// <summary>
     /// Minutes and seconds; 3725 s shows "62:05".
     /// </summary>
-    private void AppendTime(StringBuilder sb, float time)
+    private void SetTime(UILabel label, float time)
     {
-        int seconds = Mathf.Max((int)time, 0);
-        sb.AppendFormat("{0:00}:{1:00}", seconds / 60, seconds % 60);
+        int seconds = (int)time;
+        _sb.Length = 0;
+        _sb.AppendFormat("{0:00}:{1:00}", seconds / 60, seconds % 60);
+        label.text = _sb.ToString();
+    }
+
+    private void SetNumber(UILabel label, int value)
+    {
+        _sb.Length = 0;
+        _sb.AppendFormat("{0:#,##0}", value);
+        label.text = _sb.ToString();
     }
 
     /// <summary>
@@ -259,37 +255,22 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
     /// </summary>
     public void SetGameModeInfo()
     {
-        switch (SingletonMonoBehaviour<StageManager>.Instance._gameKind)
-        {
-            case GAME_KIND.ONE:
-                _gameModeLabel.text = "1";
-                break;
-            case GAME_KIND.THREE:
-                _gameModeLabel.text = "3";
-                break;
-        }
+        _gameModeLabel.text = SingletonMonoBehaviour<StageManager>.Instance._gameKind == GAME_KIND.ONE ? "1" : "3";
     }
 
     public void SetHint()
     {
-        SetCount(_hintCountLabel, SingletonMonoBehaviour<GameManager>.Instance._playData._hintItemCount);
+        SetNumber(_hintCountLabel, SingletonMonoBehaviour<GameManager>.Instance._playData._hintItemCount);
     }
 
     public void SetUndo()
     {
-        SetCount(_undoCountLabel, SingletonMonoBehaviour<GameManager>.Instance._playData._undoItemCount);
+        SetNumber(_undoCountLabel, SingletonMonoBehaviour<GameManager>.Instance._playData._undoItemCount);
     }
 
     public void SetShuffle()
     {
-        SetCount(_shuffleCountLabel, SingletonMonoBehaviour<GameManager>.Instance._playData._shuffleItemCount);
-    }
-
-    private void SetCount(UILabel label, int count)
-    {
-        _sb.Length = 0;
-        _sb.AppendFormat("{0:#,##0}", Mathf.Max(count, 0));
-        label.text = _sb.ToString();
+        SetNumber(_shuffleCountLabel, SingletonMonoBehaviour<GameManager>.Instance._playData._shuffleItemCount);
     }
 
     /// <summary>
@@ -378,9 +359,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
     private void SetBestScoreLabel()
     {
-        _sb.Length = 0;
-        _sb.AppendFormat("{0:#,##0}", SingletonMonoBehaviour<GameManager>.Instance._playData._bestScore);
-        _bestScoreLabel.text = _sb.ToString();
+        SetNumber(_bestScoreLabel, SingletonMonoBehaviour<GameManager>.Instance._playData._bestScore);
     }
 
     /// <summary>
@@ -412,15 +391,8 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
     /// </summary>
     public void CheckDirection()
     {
-        switch (SingletonMonoBehaviour<GameManager>.Instance._playData._cardPos)
-        {
-            case CARD_POS.LEFT:
-                _pauseDirectionLabel.text = SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(69);
-                break;
-            case CARD_POS.RIGHT:
-                _pauseDirectionLabel.text = SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(70);
-                break;
-        }
+        bool isLeft = SingletonMonoBehaviour<GameManager>.Instance._playData._cardPos == CARD_POS.LEFT;
+        _pauseDirectionLabel.text = SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(isLeft ? 69 : 70);
     }
 
     /// <summary>
@@ -448,16 +420,8 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
     public void ClickPauseDirection(string param)
     {
-        switch (SingletonMonoBehaviour<GameManager>.Instance._playData._cardPos)
-        {
-            case CARD_POS.LEFT:
-                SingletonMonoBehaviour<CardManager>.Instance.SwitchCardPos(CARD_POS.RIGHT);
-                break;
-            case CARD_POS.RIGHT:
-                SingletonMonoBehaviour<CardManager>.Instance.SwitchCardPos(CARD_POS.LEFT);
-                break;
-        }
-
+        bool isLeft = SingletonMonoBehaviour<GameManager>.Instance._playData._cardPos == CARD_POS.LEFT;
+        SingletonMonoBehaviour<CardManager>.Instance.SwitchCardPos(isLeft ? CARD_POS.RIGHT : CARD_POS.LEFT);
         CheckDirection();
     }
     #endregion
@@ -470,8 +434,6 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
     public void YouWin()
     {
         _isBalloonOn = false;
-        _balloonObj.SetActive(false);
-
         StartYouWin();
     }
 
@@ -484,11 +446,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
         _youWinTime = Time.time;
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShotDefaultSource(AUDIOMIXERGROUP.EFFECT_MASTER, AUDIOCLIP.YOUWIN);
-
-        if (null != SingletonMonoBehaviour<UIVillage>.Instance._currentAge)
-        {
-            SingletonMonoBehaviour<ResultCard>.Instance.StartResultCard();
-        }
+        SingletonMonoBehaviour<ResultCard>.Instance.StartResultCard();
     }
 
     /// <summary>
@@ -533,22 +491,10 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
         SwitchGameButtons(false, true);
 
         PlayData playData = SingletonMonoBehaviour<GameManager>.Instance._playData;
-
-        _sb.Length = 0;
-        _sb.AppendFormat("{0:#,##0}", SingletonMonoBehaviour<StageManager>.Instance._point);
-        _resultScoreLabel.text = _sb.ToString();
-
-        _sb.Length = 0;
-        AppendTime(_sb, SingletonMonoBehaviour<StageManager>.Instance._gameTime);
-        _resultTimeLabel.text = _sb.ToString();
-
-        _sb.Length = 0;
-        _sb.AppendFormat("{0:#,##0}", playData._bestScore);
-        _resultBestScoreLabel.text = _sb.ToString();
-
-        _sb.Length = 0;
-        _sb.AppendFormat("{0:#,##0}", playData._winningStreakPoint);
-        _resultWinningStreakLabel.text = _sb.ToString();
+        SetNumber(_resultScoreLabel, SingletonMonoBehaviour<StageManager>.Instance._point);
+        SetTime(_resultTimeLabel, SingletonMonoBehaviour<StageManager>.Instance._gameTime);
+        SetNumber(_resultBestScoreLabel, playData._bestScore);
+        SetNumber(_resultWinningStreakLabel, playData._winningStreakPoint);
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShotDefaultSource(AUDIOMIXERGROUP.EFFECT_MASTER, AUDIOCLIP.POPUP);
         SingletonMonoBehaviour<MessagePopupManager>.Instance.AddCloseFunc(ResultOk);
@@ -589,10 +535,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
     private void ResultPointAction(bool value)
     {
-        if (null != SingletonMonoBehaviour<UIVillage>.Instance._currentAge)
-        {
-            SingletonMonoBehaviour<UIVillage>.Instance._currentAge.SetBrightColor();
-        }
+        SingletonMonoBehaviour<UIVillage>.Instance._currentAge.SetBrightColor();
 
         if (_isAgeClear)
         {
@@ -636,7 +579,6 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
         SingletonMonoBehaviour<StageManager>.Instance._gameSaveData.DeleteData();
 
         _isBalloonOn = false;
-        _balloonObj.SetActive(false);
         _pausePopup.SetActive(false);
 
         SwitchGameButtons(false, true);
@@ -647,15 +589,8 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
         SingletonMonoBehaviour<GameManager>.Instance.SetCanClick(true);
         SingletonMonoBehaviour<GameManager>.Instance.SetCanScrollDrag(true);
 
-        if (null != SingletonMonoBehaviour<UIVillage>.Instance._currentAge)
-        {
-            SwitchLobbyUI(true);
-            SingletonMonoBehaviour<UIVillage>.Instance.SetAgeTitle();
-        }
-        else
-        {
-            _lobbyUI.SetActive(true);
-        }
+        SwitchLobbyUI(true);
+        SingletonMonoBehaviour<UIVillage>.Instance.SetAgeTitle();
 
         SingletonMonoBehaviour<CardManager>.Instance.SwitchWinningCount(SingletonMonoBehaviour<GameManager>.Instance._playData._winningStreakPoint >= 2, true);
         SetShareIcon(SingletonMonoBehaviour<StageManager>.Instance.CheckShareCoin());
@@ -692,52 +627,49 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
             // ResultCard brings the village back a frame after the win animation stops.
             int frames = 0;
-            while (null != age && !age._object.activeSelf && frames < 10)
+            while (!age._object.activeSelf && frames < 10)
             {
                 frames++;
                 yield return null;
             }
         }
 
+        // Every caller has points to give and an age not yet cleared.
         int total = SingletonMonoBehaviour<StageManager>.Instance._point;
-
-        if (null != age && total > 0 && !SingletonMonoBehaviour<UIVillage>.Instance.IsClearAge())
+        while (total > 0)
         {
-            while (total > 0)
+            int remain = GetRemainPoint(age);
+            int give = Mathf.Min(total, remain);
+            bool isFull = give >= remain;
+            bool isLastLevel = age.IsLastLevel(give);
+
+            if (give > 0)
             {
-                int remain = GetRemainPoint(age);
-                int give = Mathf.Min(total, remain);
-                bool isFull = give >= remain;
-                bool isLastLevel = age.IsLastLevel(give);
-
-                if (give > 0)
-                {
-                    yield return StartCoroutine(FlyPointProc(age, give, total));
-                }
-                else
-                {
-                    // A gauge left full shows its completion and waits for the tap.
-                    age._building.PlayAni(true);
-                }
-
-                total -= give;
-
-                if (!isFull)
-                    break;
-
-                if (isLastLevel)
-                {
-                    _isAgeClear = true;
-                    break;
-                }
-
-                yield return StartCoroutine(WaitBuildProc());
+                yield return StartCoroutine(FlyPointProc(age, give, total));
+            }
+            else
+            {
+                // A gauge left full shows its completion and waits for the tap.
+                age._building.PlayAni(true);
             }
 
-            // Points left when the age completes have no structure left to go to.
-            SingletonMonoBehaviour<StageManager>.Instance.SetBonusPoint(0);
-            SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
+            total -= give;
+
+            if (!isFull)
+                break;
+
+            if (isLastLevel)
+            {
+                _isAgeClear = true;
+                break;
+            }
+
+            yield return StartCoroutine(WaitBuildProc());
         }
+
+        // Points left when the age completes have no structure left to go to.
+        SingletonMonoBehaviour<StageManager>.Instance.SetBonusPoint(0);
+        SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
 
         if (!_isAgeClear)
         {
@@ -794,13 +726,11 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
             }
         }
 
-        float time = 0.0f;
-        while (_isFlying && time < _flyingTimeout)
+        // The last flying point ends the flight when it lands (SetFlyingPointEnd).
+        while (_isFlying)
         {
-            time += Time.deltaTime;
             yield return null;
         }
-        _isFlying = false;
     }
 
     public void SetFlyingPointEnd()
@@ -832,9 +762,6 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
             return;
 
         CAge age = SingletonMonoBehaviour<UIVillage>.Instance._currentAge;
-        if (null == age)
-            return;
-
         _isWaitBuildClick = false;
         _isBuilding = true;
 
@@ -870,10 +797,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
         for (int i = 0; i < _godsRays.Length; ++i)
         {
-            if (null != _godsRays[i])
-            {
-                _godsRays[i].ObjectOff();
-            }
+            _godsRays[i].ObjectOff();
         }
         _godsRays = null;
     }
@@ -906,21 +830,11 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
         _isLevelUpPointProc = true;
         SingletonMonoBehaviour<GameManager>.Instance.SetCanScrollDrag(false);
 
-        CAge age = SingletonMonoBehaviour<UIVillage>.Instance._currentAge;
-        if (null != age && null != age._building)
-        {
-            yield return StartCoroutine(WaitBuildProc());
+        yield return StartCoroutine(WaitBuildProc());
 
-            _isAgeClearShare = true;
-
-            float time = 0.0f;
-            while (time < _fireWorksTime)
-            {
-                time += Time.deltaTime;
-                yield return null;
-            }
-            _fireWorksSoundManager.Stop();
-        }
+        _isAgeClearShare = true;
+        yield return new WaitForSeconds(_fireWorksTime);
+        _fireWorksSoundManager.Stop();
 
         _isAgeClear = false;
 
@@ -929,20 +843,14 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
             SingletonMonoBehaviour<UIVillage>.Instance.NextAge();
 
             // The village makes the new age current when its scroll ends.
-            float time = 0.0f;
-            while (null == SingletonMonoBehaviour<UIVillage>.Instance._currentAge && time < _flyingTimeout)
+            while (null == SingletonMonoBehaviour<UIVillage>.Instance._currentAge)
             {
-                time += Time.deltaTime;
                 yield return null;
             }
 
-            CAge nextAge = SingletonMonoBehaviour<UIVillage>.Instance._currentAge;
-            if (null != nextAge)
-            {
-                // The new age was built locked: it is shown now, with nothing built yet.
-                nextAge.CheckOnOffObj();
-                nextAge.InitAge();
-            }
+            // The new age was built locked: it is shown now, with nothing built yet.
+            SingletonMonoBehaviour<UIVillage>.Instance._currentAge.CheckOnOffObj();
+            SingletonMonoBehaviour<UIVillage>.Instance._currentAge.InitAge();
         }
 
         ReturnToLobby(false);
@@ -1008,10 +916,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
     private void SetAdsPointClick(bool value)
     {
-        if (null != _adsPointClick)
-        {
-            _adsPointClick.SetActive(value);
-        }
+        _adsPointClick.SetActive(value);
     }
 
     public void SetShareIcon(bool value)
@@ -1028,10 +933,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
         yield return StartCoroutine(EarlyPointProc(null, false));
 
-        if (null != SingletonMonoBehaviour<UIVillage>.Instance._currentAge)
-        {
-            SingletonMonoBehaviour<UIVillage>.Instance._currentAge.SetBrightColor();
-        }
+        SingletonMonoBehaviour<UIVillage>.Instance._currentAge.SetBrightColor();
 
         SwitchPointObj(false);
 
@@ -1063,14 +965,8 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
 
         _isBalloonOn = false;
         _balloonTime = SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._balloonDelayValue;
-        _balloonObj.SetActive(false);
 
         SingletonMonoBehaviour<UIBalloonBonus>.Instance.Open(UnityEngine.Random.Range(0, 3), UnityEngine.Random.Range(1, 3));
     }
     #endregion
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-    }
 }

@@ -8,14 +8,4 @@ public class LayerManager : SingletonMonoBehaviour<LayerManager>
 {
     // Set in the scene; 5 is the engine's built-in "UI" layer.
     public int _uiLayer = 5;
-
-    protected override void Awake()
-    {
-        base.Awake();
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
-    }
 }

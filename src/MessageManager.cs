@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -24,13 +23,6 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
     // Texts by message id, one entry a LANGUAGE.
     private Dictionary<int, string[]> _messages = new Dictionary<int, string[]>();
 
-    private StringBuilder _sb = new StringBuilder();
-
-    protected override void Awake()
-    {
-        base.Awake();
-    }
-
     /// <summary>
     /// Takes the language saved under "language" (a SystemLanguage, as UIConfig writes it), else
     /// the device's; Korean and Japanese are kept and any other language shows English.
@@ -40,7 +32,7 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
         SystemLanguage language = Application.systemLanguage;
         if (EncryptedPlayerPrefs.HasKey(_languageKey))
         {
-            language = (SystemLanguage)EncryptedPlayerPrefs.GetInt(_languageKey, (int)SystemLanguage.English);
+            language = (SystemLanguage)EncryptedPlayerPrefs.GetInt(_languageKey);
         }
 
         switch (language)
@@ -59,64 +51,27 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
 
     /// <summary>
     /// Reads every row of the message table; GameData.InitGamedata must have loaded it. In the
-    /// file '@' stands for a comma (GameData turns it back) and the two characters \n for a line
-    /// break.
+    /// file '@' stands for a comma (GameData turns it back).
     /// </summary>
     public void LoadMessage()
     {
-        _messages.Clear();
-
-        // GetGameData throws on a table that was never loaded.
-        if (!SingletonMonoBehaviour<GameData>.Instance.hashItemListData.ContainsKey("message"))
-        {
-            Debug.LogError("MessageManager: the message table is not loaded");
-            return;
-        }
-
         List<Hashtable> rows = SingletonMonoBehaviour<GameData>.Instance.GetGameData("select * from message");
         for (int i = 0; i < rows.Count; i++)
         {
-            int id;
-            if (!int.TryParse(rows[i]["id"] as string, out id))
-            {
-                continue;
-            }
-
             string[] texts = new string[_columns.Length];
             for (int j = 0; j < _columns.Length; j++)
             {
-                string text = rows[i][_columns[j]] as string;
-                texts[j] = text == null ? string.Empty : text.Replace("\\n", "\n");
+                texts[j] = (string)rows[i][_columns[j]];
             }
-            _messages[id] = texts;
+            _messages[int.Parse((string)rows[i]["id"])] = texts;
         }
     }
 
     /// <summary>
-    /// The text of message id in the current language; an empty cell falls back to English, and
-    /// an unknown id gives an empty string.
+    /// The text of message id in the current language.
     /// </summary>
     public string GetMessage(int id)
     {
-        string[] texts;
-        if (!_messages.TryGetValue(id, out texts))
-        {
-            _sb.Length = 0;
-            _sb.Append("MessageManager: no message ").Append(id);
-            Debug.LogWarning(_sb.ToString());
-            return string.Empty;
-        }
-
-        int index = (int)_language;
-        if (index < 0 || index >= texts.Length || string.IsNullOrEmpty(texts[index]))
-        {
-            index = (int)LANGUAGE.ENG;
-        }
-        return texts[index];
-    }
-
-    protected override void OnDestroy()
-    {
-        base.OnDestroy();
+        return _messages[id][(int)_language];
     }
 }

@@ -37,16 +37,7 @@ public abstract class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBe
 
     protected virtual void Awake()
     {
-        T self = this as T;
-        // A second live object of the same type does not take the place of the first.
-        if (_instance == null || ReferenceEquals(_instance, self))
-        {
-            _instance = self;
-        }
-        else
-        {
-            Debug.LogWarning(typeof(T).Name + ": a second instance woke; the first stays the Instance");
-        }
+        _instance = this as T;
     }
 
     protected virtual void OnDestroy()

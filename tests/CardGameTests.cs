@@ -81,7 +81,12 @@ public class CardGameTests
     public void Job11_HintSpendsItemOrOffersShop()
     {
         GameRun run = GameRun.Deal();
-        run.Do("tap " + Buttons + "Hint", "wait 1");
+        run.Do("tap " + Buttons + "Hint", "wait 0.2");
+        Assert.Contains("HINT(Clone)", run.Shown(Table));
+        Assert.Equal("9", run.Label(Buttons + "Hint/Count"));
+        // Tops H13 H8 H11 H7 S11 H3 D11, no waste card: no move by the hint's rules (the line draws next), nothing spent.
+        run.Play("H1>F S11>D12").Do("wait 1", "tap " + Buttons + "Hint", "wait 0.2");
+        Assert.DoesNotContain("HINT(Clone)", run.Shown(Table));
         Assert.Equal("9", run.Label(Buttons + "Hint/Count"));
         SingletonMonoBehaviour<GameManager>.Instance._playData.SetHintItem(-9);
         run.Do("tap " + run.Cards()["H13"], "wait 1", "tap " + Buttons + "Hint", "wait 1");

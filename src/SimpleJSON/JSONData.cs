@@ -8,8 +8,8 @@ namespace SimpleJSON
     /// </summary>
     public class JSONData : JSONNode
     {
-        private string _data;
-        private bool _isBare;
+        private readonly string _data;
+        private readonly bool _isBare;
 
         public JSONData(string aData)
         {
@@ -25,11 +25,6 @@ namespace SimpleJSON
         public override string Value
         {
             get { return _data; }
-            set
-            {
-                _data = value;
-                _isBare = false;
-            }
         }
 
         public override string ToString()
@@ -39,16 +34,6 @@ namespace SimpleJSON
                 return _data ?? "null";
             }
             return "\"" + Escape(_data) + "\"";
-        }
-
-        public override string ToString(string aPrefix)
-        {
-            return ToString();
-        }
-
-        public override string ToJSON(int prefix)
-        {
-            return ToString();
         }
 
         public override void Serialize(BinaryWriter aWriter)

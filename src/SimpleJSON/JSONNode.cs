@@ -37,29 +37,18 @@ namespace SimpleJSON
         public virtual string Value
         {
             get { return string.Empty; }
-            set { }
         }
 
         /// <summary>
-        /// Value as an int: "2" and 2 give 2, "2.7" gives 2, anything else 0.
+        /// Value as an int: "2" and 2 give 2, anything else 0.
         /// </summary>
-        public virtual int AsInt
+        public int AsInt
         {
             get
             {
-                string text = Value;
                 int result;
-                if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-                {
-                    return result;
-                }
-                double number;
-                if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number)
-                    && number >= int.MinValue && number <= int.MaxValue)
-                {
-                    return (int)number;
-                }
-                return 0;
+                int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
+                return result;
             }
         }
 

@@ -21,25 +21,16 @@ namespace AdColony
 
     public class Zone
     {
-        internal Zone(string identifier)
+        internal Zone()
         {
-            Identifier = identifier;
         }
-
-        public string Identifier { get; private set; }
     }
 
     public class InterstitialAd
     {
-        internal InterstitialAd(string id, string zoneId)
+        internal InterstitialAd()
         {
-            Id = id;
-            ZoneId = zoneId;
         }
-
-        public string Id { get; private set; }
-
-        public string ZoneId { get; private set; }
 
         /// <summary>
         /// True once shown: an ad plays once.
@@ -51,7 +42,6 @@ namespace AdColony
     {
         private static readonly List<string> _zoneIds = new List<string>();
         private static bool _isConfigured;
-        private static int _adCount;
         private static Action<List<Zone>> _onConfigurationCompleted;
         private static Action<InterstitialAd> _onRequestInterstitial;
         private static Action _onRequestInterstitialFailed;
@@ -137,7 +127,7 @@ namespace AdColony
             List<Zone> zones = new List<Zone>();
             foreach (string zoneId in _zoneIds)
             {
-                zones.Add(new Zone(zoneId));
+                zones.Add(new Zone());
             }
 
             ServiceFrames.Later(1, () =>
@@ -167,8 +157,7 @@ namespace AdColony
                 return;
             }
 
-            ++_adCount;
-            InterstitialAd ad = new InterstitialAd("adcolony-" + _adCount, zoneId);
+            InterstitialAd ad = new InterstitialAd();
 
             ServiceFrames.Later(1, () =>
             {

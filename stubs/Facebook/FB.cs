@@ -9,11 +9,8 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            IsInitialized = true;
             Engine.Print("[facebook] init");
 
             if (onInitComplete != null)

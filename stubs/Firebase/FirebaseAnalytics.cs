@@ -1,5 +1,4 @@
 // Stand-in for the Firebase Analytics SDK (namespace Firebase.Analytics): prints each event as "[analytics] name param=value".
-using System;
 using System.Globalization;
 using System.Text;
 using UnityEngine;

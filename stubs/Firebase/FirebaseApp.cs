@@ -22,11 +22,6 @@ namespace Firebase
             get { return _defaultInstance; }
         }
 
-        /// <summary>
-        /// The database URL set by the editor extension; kept only, nothing connects to it.
-        /// </summary>
-        public string DatabaseUrl { get; internal set; }
-
         public static DependencyStatus CheckDependencies()
         {
             return DependencyStatus.Available;

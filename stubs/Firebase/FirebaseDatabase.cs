@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -89,7 +88,7 @@ namespace Firebase.Database
         /// Writes every value under basePath (a null value removes the node), prints each write and
         /// sends ChildChanged on the next frame to the listeners above the written nodes.
         /// </summary>
-        internal void Write(string basePath, IDictionary<string, object> values, string verb)
+        internal void Write(string basePath, IDictionary<string, object> values)
         {
             List<string> written = new List<string>();
 
@@ -105,12 +104,12 @@ namespace Firebase.Database
                     if (value == null || value.Type == JTokenType.Null)
                     {
                         Remove(path);
-                        Engine.Print(string.Format("[database] {0} {1} = null", verb, path));
+                        Engine.Print(string.Format("[database] update {0} = null", path));
                     }
                     else
                     {
                         Put(path, value);
-                        Engine.Print(string.Format("[database] {0} {1} = {2}", verb, path, value.ToString(Formatting.None)));
+                        Engine.Print(string.Format("[database] update {0} = {1}", path, value.ToString(Formatting.None)));
                     }
 
                     written.Add(path);
@@ -192,11 +191,11 @@ namespace Firebase.Database
             foreach (KeyValuePair<string, string> change in changes)
             {
                 KeyValuePair<string, string> current = change;
-                ServiceFrames.Later(1, () => RaiseChildChanged(current.Key, current.Value));
+                ServiceFrames.Later(1, () => RaiseChildChanged(current.Key));
             }
         }
 
-        private void RaiseChildChanged(string listenPath, string childKey)
+        private void RaiseChildChanged(string listenPath)
         {
             EventHandler<ChildChangedEventArgs> handlers;
             lock (_lock)
@@ -207,18 +206,7 @@ namespace Firebase.Database
                 }
             }
 
-            JToken child;
-            try
-            {
-                child = Read(Combine(listenPath, childKey));
-            }
-            catch (IOException)
-            {
-                child = null;
-            }
-
-            DataSnapshot snapshot = new DataSnapshot(childKey, child);
-            handlers(new DatabaseReference(this, listenPath), new ChildChangedEventArgs(snapshot, null));
+            handlers(new DatabaseReference(this, listenPath), new ChildChangedEventArgs());
         }
 
         private static bool StartsWith(string[] parts, string[] prefix)
@@ -383,15 +371,6 @@ namespace Firebase.Database
             _path = path;
         }
 
-        public string Key
-        {
-            get
-            {
-                string[] parts = FirebaseDatabase.Split(_path);
-                return (parts.Length == 0) ? null : parts[parts.Length - 1];
-            }
-        }
-
         public event EventHandler<ChildChangedEventArgs> ChildChanged
         {
             add { _database.AddChildChanged(_path, value); }
@@ -411,7 +390,7 @@ namespace Firebase.Database
         {
             try
             {
-                return Task.FromResult(new DataSnapshot(Key, _database.Read(_path)));
+                return Task.FromResult(new DataSnapshot(_database.Read(_path)));
             }
             catch (Exception e)
             {
@@ -421,38 +400,18 @@ namespace Firebase.Database
 
         public Task UpdateChildrenAsync(IDictionary<string, object> update)
         {
-            _database.Write(_path, new Dictionary<string, object>(update), "update");
-            return Task.CompletedTask;
-        }
-
-        public Task SetValueAsync(object value)
-        {
-            Dictionary<string, object> values = new Dictionary<string, object>();
-            values[string.Empty] = value;
-            _database.Write(_path, values, "set");
+            _database.Write(_path, new Dictionary<string, object>(update));
             return Task.CompletedTask;
         }
     }
 
     public sealed class DataSnapshot
     {
-        private readonly string _key;
         private readonly JToken _node;
 
-        internal DataSnapshot(string key, JToken node)
+        internal DataSnapshot(JToken node)
         {
-            _key = key;
             _node = node;
-        }
-
-        public string Key
-        {
-            get { return _key; }
-        }
-
-        public bool Exists
-        {
-            get { return _node != null; }
         }
 
         /// <summary>
@@ -464,41 +423,10 @@ namespace Firebase.Database
             get { return ToValue(_node); }
         }
 
-        public long ChildrenCount
-        {
-            get { return (_node == null || !_node.HasValues) ? 0 : _node.Children().LongCount(); }
-        }
-
-        public IEnumerable<DataSnapshot> Children
-        {
-            get
-            {
-                List<DataSnapshot> children = new List<DataSnapshot>();
-                if (_node is JObject)
-                {
-                    foreach (JProperty property in ((JObject)_node).Properties())
-                    {
-                        children.Add(new DataSnapshot(property.Name, FirebaseDatabase.Find(property.Value, new string[0])));
-                    }
-                }
-                else if (_node is JArray)
-                {
-                    JArray array = (JArray)_node;
-                    for (int i = 0; i < array.Count; ++i)
-                    {
-                        children.Add(new DataSnapshot(i.ToString(), FirebaseDatabase.Find(array[i], new string[0])));
-                    }
-                }
-
-                return children;
-            }
-        }
-
         public DataSnapshot Child(string path)
         {
             string[] parts = FirebaseDatabase.Split(path);
-            string key = (parts.Length == 0) ? _key : parts[parts.Length - 1];
-            return new DataSnapshot(key, FirebaseDatabase.Find(_node, parts));
+            return new DataSnapshot(FirebaseDatabase.Find(_node, parts));
         }
 
         public string GetRawJsonValue()
@@ -548,14 +476,8 @@ namespace Firebase.Database
 
     public sealed class ChildChangedEventArgs : EventArgs
     {
-        public ChildChangedEventArgs(DataSnapshot snapshot, string previousChildName)
+        internal ChildChangedEventArgs()
         {
-            Snapshot = snapshot;
-            PreviousChildName = previousChildName;
         }
-
-        public DataSnapshot Snapshot { get; private set; }
-
-        public string PreviousChildName { get; private set; }
     }
 }

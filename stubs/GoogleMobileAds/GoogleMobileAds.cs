@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK (namespace GoogleMobileAds.Api): an interstitial loads on the next frame and, shown, opens and closes a frame later; the banner prints its Show/Hide/Destroy.
+// Stand-in for the Google Mobile Ads SDK (namespace GoogleMobileAds.Api): an interstitial loads on the next frame and, shown, opens and closes a frame later; the banner prints its Show/Hide.
 using System;
 using StandIns;
 using UnityEngine;
@@ -22,19 +22,12 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        // Full width: the SDK's marker for a banner as wide as the screen.
-        public static readonly AdSize SmartBanner = new AdSize(-1, 50);
+        public static readonly AdSize Banner = new AdSize();
+        public static readonly AdSize SmartBanner = new AdSize();
 
-        public AdSize(int width, int height)
+        private AdSize()
         {
-            Width = width;
-            Height = height;
         }
-
-        public int Width { get; private set; }
-
-        public int Height { get; private set; }
     }
 
     public enum AdPosition
@@ -44,7 +37,6 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        private readonly string _adUnitId;
         private bool _isLoading;
         private bool _isLoaded;
         private bool _isDestroyed;
@@ -55,7 +47,6 @@ namespace GoogleMobileAds.Api
 
         public InterstitialAd(string adUnitId)
         {
-            _adUnitId = adUnitId;
             ServiceFrames.Touch();
         }
 
@@ -128,16 +119,8 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        private readonly string _adUnitId;
-        private readonly AdSize _adSize;
-        private readonly AdPosition _position;
-        private bool _isDestroyed;
-
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            _adUnitId = adUnitId;
-            _adSize = adSize;
-            _position = position;
         }
 
         public void LoadAd(AdRequest request)
@@ -146,27 +129,12 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!_isDestroyed)
-            {
-                Engine.Print("[ad] banner shown");
-            }
+            Engine.Print("[ad] banner shown");
         }
 
         public void Hide()
         {
-            if (!_isDestroyed)
-            {
-                Engine.Print("[ad] banner hidden");
-            }
-        }
-
-        public void Destroy()
-        {
-            if (!_isDestroyed)
-            {
-                _isDestroyed = true;
-                Engine.Print("[ad] banner destroyed");
-            }
+            Engine.Print("[ad] banner hidden");
         }
     }
 }

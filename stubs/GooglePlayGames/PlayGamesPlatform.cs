@@ -18,7 +18,7 @@ namespace GooglePlayGames
         private readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
         private readonly Dictionary<string, int> _steps = new Dictionary<string, int>();
 
-        private PlayGamesPlatform(PlayGamesClientConfiguration configuration)
+        private PlayGamesPlatform()
         {
             _localUser = new PlayGamesLocalUser(this);
         }
@@ -31,7 +31,7 @@ namespace GooglePlayGames
             {
                 if (_instance == null)
                 {
-                    _instance = new PlayGamesPlatform(new PlayGamesClientConfiguration.Builder().Build());
+                    _instance = new PlayGamesPlatform();
                 }
 
                 return _instance;
@@ -48,7 +48,7 @@ namespace GooglePlayGames
         /// </summary>
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            _instance = new PlayGamesPlatform(configuration);
+            _instance = new PlayGamesPlatform();
         }
 
         /// <summary>
@@ -180,16 +180,6 @@ namespace GooglePlayGames
         }
 
         public bool authenticated { get; internal set; }
-
-        public string userName
-        {
-            get { return authenticated ? "Player" : string.Empty; }
-        }
-
-        public string id
-        {
-            get { return authenticated ? "g-player-0" : string.Empty; }
-        }
 
         /// <summary>
         /// Signing in succeeds; the callback comes on the next frame.
