@@ -70,6 +70,7 @@ public static class InitView
         GameObject uiRoot = ViewBuilder.Node(root, "SystemUIRoot");
         uiRoot.layer = ViewLayers.UI;
         uiRoot.AddComponent<UIRoot>();
+        ViewBuilder.PixelScale(uiRoot);
 
         ViewBuilder.CameraNode(uiRoot, "Camera", SystemCameraDepth, 1 << ViewLayers.UI, true);
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The card game's pool prefabs, loaded by ObjectPool as "Prefab/ObjectPool/" + POOL_NAME: the card, the four hint
-/// cards, the shuffle card and the touch feedback. Sizes are pixels of the UI root (scale 1).
+/// cards, the shuffle card and the touch feedback. Sizes are pixels of the UI root (its local units).
 /// </summary>
 public static class CardPrefab
 {

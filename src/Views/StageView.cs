@@ -3,12 +3,12 @@ using UnityEngine;
 
 /// <summary>
 /// The Stage scene: the lobby with the village, the card table, the HUD and the popups. Screen 720 x 1280; the UI
-/// camera (orthographicSize 640) sits under the UIRoot at scale 1, so a UI local position is pixels from the screen
-/// centre. The cards' table is a panel of that UIRoot on the Card layer, seen by MainCamera (which stands where the
-/// UI camera stands, with the same size) and touched through the UI camera; particles are on the Particle layer,
-/// seen by MainCamera and ParticleCamera. Parts: StageViewCards (CardManager and its table), StageViewVillage
-/// (UIVillage and the age item prefab), StageViewHud (IngameUIController, PosManager, ResultCard, the effects),
-/// StageViewPopups (the popups).
+/// camera (orthographicSize 1) sits under the UIRoot at scale 2 / 1280, so a UI local position is pixels from the
+/// screen centre and a world unit is 640 pixels. The cards' table is a panel of that UIRoot on the Card layer, seen
+/// by MainCamera (which stands where the UI camera stands, with the same size) and touched through the UI camera;
+/// particles are on the Particle layer, seen by MainCamera and ParticleCamera. Parts: StageViewCards (CardManager and
+/// its table), StageViewVillage (UIVillage and the age item prefab), StageViewHud (IngameUIController, PosManager,
+/// ResultCard, the effects), StageViewPopups (the popups).
 /// </summary>
 public static partial class StageView
 {
@@ -71,9 +71,10 @@ public static partial class StageView
         CardManager cardManager = Root("CardManager", ViewLayers.Default).AddComponent<CardManager>();
         FontChangeManager fontChangeManager = Root("FontChangeManager", ViewLayers.Default).AddComponent<FontChangeManager>();
 
-        // The UI: one root at scale 1, its camera touching the UI and Card layers.
+        // The UI: one root at scale 2 / 1280 (local units are pixels), its camera touching the UI and Card layers.
         GameObject uiRootObj = Root("UIRoot", ViewLayers.UI);
         UIRoot uiRoot = uiRootObj.AddComponent<UIRoot>();
+        ViewBuilder.PixelScale(uiRootObj);
         uiRoot.scalingStyle = UIRoot.Scaling.Constrained;
         uiRoot.manualWidth = ScreenWidth;
         uiRoot.manualHeight = ScreenHeight;
@@ -81,8 +82,9 @@ public static partial class StageView
         uiRoot.fitHeight = true;
         Camera uiCamera = ViewBuilder.CameraNode(uiRootObj, "Camera", UICameraDepth, ViewLayers.Mask(ViewLayers.UI, ViewLayers.Card), true);
 
-        // The particles (fireworks of an age's completion, the win's confetti).
+        // The particles (fireworks of an age's completion, the win's confetti), placed in pixels like the UI.
         GameObject effects = Root("Effects", ViewLayers.Particle);
+        ViewBuilder.PixelScale(effects);
 
         StageParts parts = new StageParts();
         parts.stage = stageObj;

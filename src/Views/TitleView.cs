@@ -13,6 +13,7 @@ public static class TitleView
         GameObject root = ViewBuilder.Node(null, "TitleUIRoot");
         root.layer = ViewLayers.UI;
         root.AddComponent<UIRoot>();
+        ViewBuilder.PixelScale(root);
         root.AddComponent<UIPanel>();
 
         // Below the system UI camera (InitView.SystemCameraDepth), whose fade covers this scene.

@@ -6,12 +6,13 @@ using UnityEngine;
 /// </summary>
 public static class ViewBuilder
 {
+    /// <summary>A child of parent (its layer too) at local (x, y) with local scale 1, as a scene file holds it.</summary>
     public static GameObject Node(GameObject parent, string name, float x = 0.0f, float y = 0.0f)
     {
         GameObject go = new GameObject(name);
         if (parent != null)
         {
-            go.transform.parent = parent.transform;
+            go.transform.SetParent(parent.transform, false);
             go.layer = parent.layer;
         }
         go.transform.localPosition = new Vector3(x, y, 0.0f);
@@ -55,16 +56,26 @@ public static class ViewBuilder
         return sprite;
     }
     /// <summary>
-    /// A UI camera as NGUI sets one up under a UIRoot: orthographic, half the screen height (640) as its size so one
-    /// unit is one pixel, near -10 and far 10 around the root's plane, clearing depth only, showing cullingMask.
-    /// With events, a UICamera sends touches to the colliders on those layers.
+    /// Scales a UI root as NGUI does for the 1280 pixels high screen: 2 / 1280, so the children's local positions and
+    /// sizes are pixels while the cameras (size 1) map world units.
+    /// </summary>
+    public static void PixelScale(GameObject go)
+    {
+        float scale = 2.0f / 1280.0f;
+        go.transform.localScale = new Vector3(scale, scale, scale);
+    }
+
+    /// <summary>
+    /// A UI camera as NGUI sets one up under a UIRoot: orthographic, size 1 (the screen is 2 world units high, as a
+    /// UIRoot at scale 2 / 1280 makes it 1280 of its pixels), near -10 and far 10 world units around the root's plane,
+    /// clearing depth only, showing cullingMask. With events, a UICamera sends touches to the colliders on those layers.
     /// </summary>
     public static Camera CameraNode(GameObject parent, string name, float depth, int cullingMask, bool events)
     {
         GameObject go = Node(parent, name);
         Camera camera = go.AddComponent<Camera>();
         camera.orthographic = true;
-        camera.orthographicSize = 640.0f;
+        camera.orthographicSize = 1.0f;
         camera.nearClipPlane = -10.0f;
         camera.farClipPlane = 10.0f;
         camera.depth = depth;

@@ -64,16 +64,10 @@ public class UIPanel : UIRect
             {
                 return new Vector4(_clipRange.x + _clipOffset.x, _clipRange.y + _clipOffset.y, _clipRange.z, _clipRange.w);
             }
-            Vector3 scale = transform.lossyScale;
-            float sx = Mathf.Abs(scale.x) > 0.0001f ? Mathf.Abs(scale.x) : 1.0f;
-            float sy = Mathf.Abs(scale.y) > 0.0001f ? Mathf.Abs(scale.y) : 1.0f;
-            Vector3 centre = Vector3.zero;
-            UIRoot root = NGUITools.FindInParents<UIRoot>(gameObject);
-            if (root != null)
-            {
-                centre = transform.InverseTransformPoint(root.transform.position);
-            }
-            return new Vector4(centre.x, centre.y, Screen.width / sx, Screen.height / sy);
+            Vector3[] screen = ScreenCorners(gameObject);
+            Vector3 bl = transform.InverseTransformPoint(screen[0]);
+            Vector3 tr = transform.InverseTransformPoint(screen[2]);
+            return new Vector4((bl.x + tr.x) * 0.5f, (bl.y + tr.y) * 0.5f, Mathf.Abs(tr.x - bl.x), Mathf.Abs(tr.y - bl.y));
         }
     }
 

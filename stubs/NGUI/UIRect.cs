@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A rectangle of the UI. Each edge can be anchored to a target: the edge is placed at
 /// lerp(target's near edge, target's far edge, relative) + absolute, in the parent's local space (pixels under a
-/// UIRoot at scale 1). Only edges with a target are placed; anchors are applied on the widget's first frame and on the
+/// UIRoot, whatever world units its scale makes them). Only edges with a target are placed; anchors are applied on the widget's first frame and on the
 /// frame after ResetAnchors.
 /// </summary>
 public abstract class UIRect : MonoBehaviour
@@ -128,28 +128,49 @@ public abstract class UIRect : MonoBehaviour
         Camera cam = target.GetComponent<Camera>();
         if (cam != null)
         {
-            float depth = 0.0f;
-            Vector3 bl = cam.ViewportToWorldPoint(new Vector3(0.0f, 0.0f, depth));
-            Vector3 tl = cam.ViewportToWorldPoint(new Vector3(0.0f, 1.0f, depth));
-            Vector3 tr = cam.ViewportToWorldPoint(new Vector3(1.0f, 1.0f, depth));
-            Vector3 br = cam.ViewportToWorldPoint(new Vector3(1.0f, 0.0f, depth));
-            bl.z = tl.z = tr.z = br.z = target.position.z;
-            return new Vector3[] { bl, tl, tr, br };
+            return CameraCorners(cam, target.position.z);
         }
         UIRoot root = target.GetComponent<UIRoot>();
         if (root != null)
         {
-            float hw = Screen.width * 0.5f;
-            float hh = Screen.height * 0.5f;
-            return new Vector3[]
-            {
-                target.TransformPoint(new Vector3(-hw, -hh, 0.0f)),
-                target.TransformPoint(new Vector3(-hw, hh, 0.0f)),
-                target.TransformPoint(new Vector3(hw, hh, 0.0f)),
-                target.TransformPoint(new Vector3(hw, -hh, 0.0f)),
-            };
+            return ScreenCorners(target.gameObject);
         }
         Vector3 pos = target.position;
         return new Vector3[] { pos, pos, pos, pos };
+    }
+
+    /// <summary>The corners of a camera's view in world space at depth z: bottom-left, top-left, top-right, bottom-right.</summary>
+    private static Vector3[] CameraCorners(Camera cam, float z)
+    {
+        Vector3 bl = cam.ViewportToWorldPoint(new Vector3(0.0f, 0.0f, 0.0f));
+        Vector3 tl = cam.ViewportToWorldPoint(new Vector3(0.0f, 1.0f, 0.0f));
+        Vector3 tr = cam.ViewportToWorldPoint(new Vector3(1.0f, 1.0f, 0.0f));
+        Vector3 br = cam.ViewportToWorldPoint(new Vector3(1.0f, 0.0f, 0.0f));
+        bl.z = tl.z = tr.z = br.z = z;
+        return new Vector3[] { bl, tl, tr, br };
+    }
+
+    /// <summary>
+    /// The screen's corners in world space at go's depth, as the camera that draws go maps them; without such a
+    /// camera, the screen centred on go's UIRoot, one of the root's local units a pixel.
+    /// </summary>
+    internal static Vector3[] ScreenCorners(GameObject go)
+    {
+        Camera cam = Engine.CameraFor(go);
+        if (cam != null)
+        {
+            return CameraCorners(cam, go.transform.position.z);
+        }
+        UIRoot root = NGUITools.FindInParents<UIRoot>(go);
+        Transform trans = root != null ? root.transform : go.transform;
+        float hw = Screen.width * 0.5f;
+        float hh = Screen.height * 0.5f;
+        return new Vector3[]
+        {
+            trans.TransformPoint(new Vector3(-hw, -hh, 0.0f)),
+            trans.TransformPoint(new Vector3(-hw, hh, 0.0f)),
+            trans.TransformPoint(new Vector3(hw, hh, 0.0f)),
+            trans.TransformPoint(new Vector3(hw, -hh, 0.0f)),
+        };
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The root of a UI. Only the scaling settings are held; the root's transform is left as the view sets it
-/// (scale 1 with the UI camera's orthographicSize at half the screen height, so one unit is one pixel).
+/// (scale 2 / 1280 with the UI camera's orthographicSize 1, so one of its local units is one pixel of the screen).
 /// </summary>
 public class UIRoot : MonoBehaviour
 {

@@ -279,7 +279,7 @@ namespace UnityEngine
             Write("[error] ", message, LogType.Error);
         }
 
-        /// <summary>"[error] Type: message (at the method that threw)"; the whole trace when GAME_TRACE is set.</summary>
+        /// <summary>"[error] Type: message (at the method that threw)".</summary>
         public static void LogException(Exception exception)
         {
             if (exception == null)
@@ -291,11 +291,7 @@ namespace UnityEngine
                 exception = exception.InnerException;
             }
             string text = exception.GetType().Name + ": " + exception.Message;
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_TRACE")))
-            {
-                text = exception.ToString();
-            }
-            else if (exception.StackTrace != null)
+            if (exception.StackTrace != null)
             {
                 string first = exception.StackTrace.Split('\n')[0].Trim();
                 if (first.StartsWith("at ", StringComparison.Ordinal))
