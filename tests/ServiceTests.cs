@@ -102,8 +102,7 @@ public class ServiceTests
                 Assert.Contains(game % 2 == 1 ? "Mode \"1\"" : "Mode \"3\"", run.Shown("UIRoot/TopInfo/Score/Mode"));
             }
         }
-        string popup = run.Shown("UIRoot/Popups/DoublePoint");
-        int points = int.Parse(Regex.Match(popup, "Popup/Point \"([0-9,]+)\"").Groups[1].Value.Replace(",", ""));
+        int points = int.Parse(run.Label("UIRoot/Popups/DoublePoint/Popup/Point").Replace(",", ""));
         Assert.True(points > 0);
         run.Do("tap UIRoot/Popups/DoublePoint/Popup/Watch", "wait 1");
         Assert.True(run.Printed("[ad] adcolony shown"));
