@@ -83,6 +83,7 @@ public class CAge : MonoBehaviour
 				default:						_sb.AppendFormat("{0}\n─────", _dataList[0]._name_eng);		break;
 				}
 				_title.text = _sb.ToString();
+				_comingSoonObj.transform.GetComponentInChildren<ReplaceWordForLanguage>().Refresh();
 			}
 		}
 		if (_lock.enabled) {

@@ -621,10 +621,10 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
 
         _gameClear = false;
 
-        _canAutoCheckClick = gamedata._canAutoCheckClick;
-        _canAppearCard = gamedata._canAppearCard;
-        _appearThreeCardCount = gamedata._appearThreeCardCount;
-        _canUndoCount = gamedata._canUndoCount;
+        _canAutoCheckClick = true;
+        _canAppearCard = true;
+        _appearThreeCardCount = 0;
+        _canUndoCount = 0;
         _currentAppearIndex = gamedata._currentAppearIndex;
         _currentClickCardIndex = gamedata._currentClickCardIndex;
 

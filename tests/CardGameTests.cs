@@ -207,6 +207,19 @@ public class CardGameTests
     }
 
     [Fact]
+    public void GameSavedDuringDrawResumesPlayable()
+    {
+        GameRun run = GameRun.Deal();
+        run.Move("H1>F");
+        run.Do("tap UIRoot/CardTable/Stock", "focus off");
+        GameRun next = new GameRun(run.DataDir).ToLobby();
+        next.Do("wait 5");
+        next.Move("S11>D12");
+        Dictionary<string, string> cards = next.Cards();
+        Assert.StartsWith(cards["D12"] + "/", cards["S11"]);
+    }
+
+    [Fact]
     public void Job17_DirectionMovesStockAndFoundations()
     {
         GameRun run = GameRun.Deal();

@@ -132,6 +132,19 @@ public class ServiceTests
     }
 
     [Fact]
+    public void ShareAfterWinAddsRewardToWonPoints()
+    {
+        GameRun.WithDatabase(info => info["BuildLevel"]["0"] = "10000,90000,90000,90000,90000,90000,90000,90000,90000", () =>
+        {
+            GameRun run = GameRun.Deal().Win(false);
+            Assert.DoesNotContain("Result/Share", run.Shown("UIRoot/Popups/Result"));
+            run.Do("tap UIRoot/Popups/Result/Ok", "wait 10", "tap UIRoot/HUD/BottomButtons/Share", "wait 1", "focus off", "wait 1", "focus on", "wait 1");
+            run.Do("tap " + Panel + "/Ok", "wait 5");
+            Assert.Contains("ForwardBg/Label \"55%\"", run.Shown("UIRoot/Village/ScrollRoot/ScrollView/Grid/Age0/Village/Effect0"));
+        });
+    }
+
+    [Fact]
     public void ShareRewardOnlyOnceADay()
     {
         GameRun run = GameRun.Lobby();

@@ -149,6 +149,7 @@ public class VillageTests
 
         run.Do("tap UIRoot/HUD/RightArrow", "wait 2", "tap UIRoot/HUD/RightArrow", "wait 2");
         Assert.Contains("Age3/ComingSoon/Title \"China\n─────\"", run.Shown(Grid + "Age3"));
+        Assert.Contains("Age3/ComingSoon/Message \"Coming Soon\"", run.Shown(Grid + "Age3"));
         run.Do("tap UIRoot/HUD/RightArrow", "wait 2", "tap UIRoot/HUD/RightArrow", "wait 2");
         Assert.DoesNotContain("RightArrow", run.Shown("UIRoot/HUD"));
 

@@ -186,7 +186,7 @@ public static partial class StageView
     }
 
     /// <summary>A label of fixed words: message index of MessageManager, in the language's font.</summary>
-    private static ReplaceWordForLanguage WordLabel(GameObject parent, string name, int index, float x, float y, int width, int height, int depth, FONT_KIND font = FONT_KIND.MALGUN)
+    internal static ReplaceWordForLanguage WordLabel(GameObject parent, string name, int index, float x, float y, int width, int height, int depth, FONT_KIND font = FONT_KIND.MALGUN)
     {
         UILabel label = Label(parent, name, string.Empty, x, y, width, height, depth, font);
         ReplaceWordForLanguage replace = label.gameObject.AddComponent<ReplaceWordForLanguage>();

@@ -175,7 +175,7 @@ public static partial class StageView
         popup.SetActive(false);
     }
 
-    /// <summary>The result popup of a won game: score, time, best score, winning streak; OK and share.</summary>
+    /// <summary>The result popup of a won game: score, time, best score, winning streak; OK (a share is the lobby's).</summary>
     private static void BuildResultPopup(StageParts parts, IngameUIController ui)
     {
         GameObject popup = Panel(parts.popups, "Result", GamePopupDepth).gameObject;
@@ -189,8 +189,6 @@ public static partial class StageView
 
         UIButtonClick ok = Button(popup, "Ok", parts.hud, "ClickResultOk", 0.0f, -200.0f, 300, 100, 2, "Button");
         WordLabel(ok.gameObject, "Label", 0, 0.0f, 0.0f, 260, 50, 3);
-        UIButtonClick share = Button(popup, "Share", parts.stage, "ClickShare", 0.0f, -320.0f, 300, 100, 2, "Button");
-        WordLabel(share.gameObject, "Label", 67, 0.0f, 0.0f, 260, 50, 3);
 
         ui._resultPopup = popup;
         parts.posManager._resultpanel = popup.transform;

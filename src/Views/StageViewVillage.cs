@@ -121,6 +121,7 @@ public static class AgeItemPrefab
         title.SetDimensions(400, 80);
         title.depth = 40;
         age._title = title;
+        StageView.WordLabel(comingSoon, "Message", 60, 0.0f, -60.0f, 400, 40, 40);
         comingSoon.SetActive(false);
         age._comingSoonObj = comingSoon;
 
