@@ -175,6 +175,19 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
         SetUndo();
         SetShuffle();
         SetShareIcon(SingletonMonoBehaviour<StageManager>.Instance.CheckShareCoin());
+
+        // Points kept by a stop while a full gauge waited for its tap fly on once the village is built.
+        if (SingletonMonoBehaviour<GameManager>.Instance._playData._point > 0)
+        {
+            StartCoroutine(KeptPointProc());
+        }
+    }
+
+    private IEnumerator KeptPointProc()
+    {
+        yield return null;
+        SingletonMonoBehaviour<StageManager>.Instance.SetBonusPoint(SingletonMonoBehaviour<GameManager>.Instance._playData._point);
+        yield return StartCoroutine(ShareCoinProc());
     }
 
     private void Update()
@@ -664,11 +677,15 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
                 break;
             }
 
+            // The filled gauge and the points still to fly are kept while the tap is awaited.
+            SingletonMonoBehaviour<GameManager>.Instance._playData.SetPoint(total);
+            SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
             yield return StartCoroutine(WaitBuildProc());
         }
 
         // Points left when the age completes have no structure left to go to.
         SingletonMonoBehaviour<StageManager>.Instance.SetBonusPoint(0);
+        SingletonMonoBehaviour<GameManager>.Instance._playData.SetPoint(0);
         SingletonMonoBehaviour<GameManager>.Instance.SavePlayInfo();
 
         if (!_isAgeClear)
@@ -925,7 +942,7 @@ public class IngameUIController : SingletonMonoBehaviour<IngameUIController>
     }
 
     /// <summary>
-    /// The share reward's points (already in StageManager._point) fly to the village.
+    /// The share reward's points, or those kept at a stop (already in StageManager._point), fly to the village.
     /// </summary>
     public IEnumerator ShareCoinProc()
     {

@@ -53,6 +53,19 @@ public class VillageTests
     }
 
     [Fact]
+    public void PointsKeptWhileFullGaugeWaitsFlyOnAtNextStart()
+    {
+        GameRun run = GameRun.Lobby();
+        FreePoints(run);
+        run.Do("focus off");
+        GameRun next = new GameRun(run.DataDir).ToLobby();
+        Assert.Contains("\"100%\" (hidden)", Gauge(next, Stone, 0));
+        Build(next, Stone, 0);
+        Assert.Contains(Stone + "Level0 [0]\n", next.Shown(Stone + "Level0") + "\n");
+        Assert.Contains("\"100%\" (hidden)", Gauge(next, Stone, 1));
+    }
+
+    [Fact]
     public void Job19_BalloonComesAfterDelayInPlayAndGivesRandomItem()
     {
         GameRun.WithDatabase(info => info["BalloonDelay"] = 5, () =>
