@@ -1560,7 +1560,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                 }
             }
 
-            if (red - black != -1 || red - black != 1)
+            if (red - black != -1 && red - black != 1)
             {
                 red = 0;
                 black = 0;
@@ -1683,7 +1683,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                     {
                         _shuffleSrc = bottomCard[j];
 
-                        if (_shuffleSrc._cardNum == i)
+                        if (_shuffleSrc._cardNum == i + 1)
                         {
                             switch (_shuffleSrc._poolName)
                             {
@@ -4558,9 +4558,9 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
             {
                 for (int i = 0; i < appearCardCount; i++)
                 {
-                    _shuffleSrc = _appearCardList[i];
+                    _shuffleDesc = _appearCardList[i];
 
-                    if (_shuffleSrc._cardNum == 13)
+                    if (_shuffleDesc._cardNum == 13)
                     {
                         switch (SingletonMonoBehaviour<StageManager>.Instance._gameKind)
                         {
@@ -4613,16 +4613,16 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
             {
                 for (int j = 0; j < _lineCardList[i].Count; j++)
                 {
-                    _shuffleSrc = _lineCardList[i][j];
+                    _shuffleDesc = _lineCardList[i][j];
 
-                    if (_shuffleSrc._status == CARD_STATUS.BACK && _shuffleSrc._cardNum == 13)
+                    if (_shuffleDesc._status == CARD_STATUS.BACK && _shuffleDesc._cardNum == 13)
                     {
                         switch (SingletonMonoBehaviour<StageManager>.Instance._gameKind)
                         {
                             case GAME_KIND.ONE:
                                 if (appearCardCount > 1)
                                 {
-                                    if (j != appearCardCount - 1)
+                                    if (_shuffleDesc != _appearCardList[appearCardCount - 1])
                                     {
                                         _shuffleDescInfo[0] = new SHUFFLE_BOTTOM_CARD_INDEX(_shuffleDesc);
                                         _shuffleDescInfo[1] = new SHUFFLE_BOTTOM_CARD_INDEX(_appearCardList[appearCardCount - 1]);
@@ -4642,7 +4642,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                             case GAME_KIND.THREE:
                                 if (appearCardCount <= 3)
                                 {
-                                    if (j != 0)
+                                    if (_shuffleDesc != _appearCardList[0])
                                     {
                                         _shuffleDescInfo[0] = new SHUFFLE_BOTTOM_CARD_INDEX(_shuffleDesc);
                                         _shuffleDescInfo[1] = new SHUFFLE_BOTTOM_CARD_INDEX(_appearCardList[0]);
@@ -4652,7 +4652,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                                 }
                                 else 
                                 {
-                                    if (j != appearCardCount - 3)
+                                    if (_shuffleDesc != _appearCardList[appearCardCount - 3])
                                     {
                                         _shuffleDescInfo[0] = new SHUFFLE_BOTTOM_CARD_INDEX(_shuffleDesc);
                                         _shuffleDescInfo[1] = new SHUFFLE_BOTTOM_CARD_INDEX(_appearCardList[appearCardCount - 3]);

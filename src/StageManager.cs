@@ -718,6 +718,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
         RenderTexture.active = rt;
         screenShot.ReadPixels(new Rect(rectx, recty, renderSizeX, renderSizeY), 0,0);
         screenShot.Apply();
+        Destroy(uitextureForSave.mainTexture);
         uitextureForSave.mainTexture = screenShot;
         RenderTexture.active = null;
         _shareCamera.targetTexture = null;
@@ -841,7 +842,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 
 	private IEnumerator CamShake(float time, float shakeAmount, float decreaseFactor)
 	{
-		Transform camTr = null;
+		Transform camTr = _mainCamera.transform;
 
 		while(time > 0)
 		{
