@@ -41,6 +41,9 @@ public class AnimationExtention : MonoBehaviour
 		// Play resets the speed to 1, so SetSpeed has to be called after Play to take effect.
 		_speed = 1.0f;
 		
+		if( _playProc != null )
+			StopCoroutine( _playProc );
+		
 		_playProc = PlayAnimation();
 
 		StartCoroutine( _playProc );
@@ -68,6 +71,9 @@ public class AnimationExtention : MonoBehaviour
 		_clipname = clip;
 		
 		_speed = 1.0f;
+		
+		if( _playProc != null )
+			StopCoroutine( _playProc );
 		
 		_playProc = PlayAnimation();
 		
@@ -134,7 +140,7 @@ public class AnimationExtention : MonoBehaviour
 		}
 		else
 		{
-			_animation.Play();
+			_animation.Play(_clipname);
 		}
 		
 		_speed = 1.0f;

@@ -489,6 +489,7 @@ public class CAge : MonoBehaviour
         }
 
         // Undoes any earlier darkening across the finished era before the fireworks.
+        _isDark = false;
         _ground.color = _brightColor;
         for (int i = 0; i < index; ++i)
         {

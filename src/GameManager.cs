@@ -338,7 +338,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         _loadingCircleMatrial = _loadingCircleTexture.material;
         // 0.8 is the resting distance: FadeInCircleProc ends on it and FadeOutCircleProc starts
         // from it.
-        _loadingCircleMatrial.SetFloat(_circleDistance, 0.8f);
+        _loadingCircleMatrial.SetFloat(Shader.PropertyToID("_Distance"), 0.8f);
         _loadingCirclePanel.Refresh();
 
         // Firebase and AdMob are initialised in Awake, before Start asks for game info.

@@ -12,7 +12,7 @@ public class ParticleExtention : MonoBehaviour
 
 	private ParticleSystem _particle;
 
-	private bool _withChildren;
+	private bool _withChildren = true;
 
 	private float _length;
 
@@ -55,6 +55,11 @@ public class ParticleExtention : MonoBehaviour
 	{
 		// StartCoroutine fails on an inactive object, so the object is activated first.
 		this._gameobject.SetActive(true);
+		this._withChildren = true;
+		if (this._playProc != null)
+		{
+			this.StopCoroutine(this._playProc);
+		}
 		this._playProc = this.PlayParticle();
 		this.StartCoroutine(this._playProc);
 	}
@@ -63,6 +68,10 @@ public class ParticleExtention : MonoBehaviour
 	{
 		this._gameobject.SetActive(true);
 		this._withChildren = withChildren;
+		if (this._playProc != null)
+		{
+			this.StopCoroutine(this._playProc);
+		}
 		this._playProc = this.PlayParticle();
 		this.StartCoroutine(this._playProc);
 	}
@@ -85,10 +94,10 @@ public class ParticleExtention : MonoBehaviour
 			{
 				// The first step restarts the system, and later steps pass restart false to
 				// advance it.
-				this._particle.Simulate(Time.unscaledDeltaTime, true, true);
+				this._particle.Simulate(Time.unscaledDeltaTime, this._withChildren, true);
 				while (this._isPlaying)
 				{
-					this._particle.Simulate(Time.unscaledDeltaTime, true, false);
+					this._particle.Simulate(Time.unscaledDeltaTime, this._withChildren, false);
 					fs += Time.unscaledDeltaTime;
 					if (fs >= this._length)
 					{
@@ -99,10 +108,10 @@ public class ParticleExtention : MonoBehaviour
 			}
 			else
 			{
-				this._particle.Simulate(Time.unscaledDeltaTime, true, true);
+				this._particle.Simulate(Time.unscaledDeltaTime, this._withChildren, true);
 				while (fs <= this._length)
 				{
-					this._particle.Simulate(Time.unscaledDeltaTime, true, false);
+					this._particle.Simulate(Time.unscaledDeltaTime, this._withChildren, false);
 					fs += Time.unscaledDeltaTime;
 					yield return null;
 				}
@@ -110,7 +119,7 @@ public class ParticleExtention : MonoBehaviour
 		}
 		else
 		{
-			this._particle.Play();
+			this._particle.Play(this._withChildren);
 			while (this._particle.isPlaying)
 			{
 				yield return null;

@@ -74,8 +74,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
                 _audioMixer[0] = tempMixer[1];
                 _audioMixer[1] = tempMixer[0];
 
-                mixerGroup[0] = _audioMixer[1].FindMatchingGroups("Master")[0];
-                mixerGroup[1] = _audioMixer[0].FindMatchingGroups("Master")[0];
+                mixerGroup[0] = _audioMixer[0].FindMatchingGroups("Master")[0];
+                mixerGroup[1] = _audioMixer[1].FindMatchingGroups("Master")[0];
                 mixerGroup[2] = _audioMixer[1].FindMatchingGroups("convince")[0];
                 mixerGroup[3] = _audioMixer[1].FindMatchingGroups("fireworks")[0];
             }
