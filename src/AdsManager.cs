@@ -157,8 +157,8 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
 
             case REWARDAPPROVEDINFO:
                 string[] split = _event.Split('|');
-                double amount = double.Parse(split[1]);
-                string currency = split[2];
+                double amount = split.Length > 2 ? double.Parse(split[1]) : 0;
+                string currency = split.Length > 2 ? split[2] : string.Empty;
                 break;
 
             case LOADEDREWARDED:

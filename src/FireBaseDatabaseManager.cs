@@ -102,7 +102,11 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
     protected override void Awake()
     {
         base.Awake();
+#if UNITY_IOS
+        _os = _ios;
+#else
         _os = _aos;
+#endif
         _buildLevelData = new Dictionary<int, List<int>>();
         _gameLevelData = new List<int[]>();
     }
@@ -182,7 +186,13 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
 
         _getGameInfo = false;
 
-        _reference.Child(_gameInfo).GetValueAsync().ContinueWith(OnGameInfo);
+        // A value that fails to parse ends OnGameInfo early; the start goes on with what was read.
+        _reference.Child(_gameInfo).GetValueAsync().ContinueWith(OnGameInfo).ContinueWith(task =>
+        {
+            if (task.IsFaulted)
+                Debug.LogException(task.Exception.InnerException);
+            _getGameInfo = true;
+        });
     }
 
     private void OnGameInfo(Task<DataSnapshot> task)
@@ -203,22 +213,22 @@ public class FireBaseDatabaseManager : SingletonMonoBehaviour<FireBaseDatabaseMa
             string serverStr = string.Empty;
 
             if (localVersion[localVersion.Length - 1].Length == 1)
-                localStr = string.Format("{0}{1}0{2}", localVersion[0], localVersion[1], localVersion[2]);
+                localStr = string.Format("{0}{1}0{2}", localVersion[0], localVersion[1].PadLeft(2, '0'), localVersion[2]);
             else
             {
                 for (int i = 0; i < localVersion.Length; i++)
                 {
-                    localStr = string.Format("{0}{1}", localStr, localVersion[i]);
+                    localStr = string.Format("{0}{1}", localStr, i == 0 ? localVersion[i] : localVersion[i].PadLeft(2, '0'));
                 }
             }
 
             if (serverVersion[serverVersion.Length - 1].Length == 1)
-                serverStr = string.Format("{0}{1}0{2}", serverVersion[0], serverVersion[1], serverVersion[2]);
+                serverStr = string.Format("{0}{1}0{2}", serverVersion[0], serverVersion[1].PadLeft(2, '0'), serverVersion[2]);
             else
             {
                 for (int i = 0; i < serverVersion.Length; i++)
                 {
-                    serverStr = string.Format("{0}{1}", serverStr, serverVersion[i]);
+                    serverStr = string.Format("{0}{1}", serverStr, i == 0 ? serverVersion[i] : serverVersion[i].PadLeft(2, '0'));
                 }
             }
 

@@ -97,8 +97,8 @@ public class GameData : SingletonMonoBehaviour<GameData>
 		int nValueCounter = 0;
 		try
 		{
-			// Row 0 is the header, so data starts at 1; a row shorter than the header throws, and
-			// the empty catch keeps only the rows added before it.
+			// Row 0 is the header, so data starts at 1; a row shorter than the header gets empty
+			// values for its missing cells.
 			for (int i = 1; i < listItemData.Count; i++)
 			{
 				Hashtable tableParsing = new Hashtable();
@@ -116,7 +116,7 @@ public class GameData : SingletonMonoBehaviour<GameData>
 					for (int j = 0; j < listItemDataEnums.Count; j++)
 					{
 						nValueCounter = j;
-						tableParsing.Add(listItemDataEnums[j], listValue[j]);
+						tableParsing.Add(listItemDataEnums[j], j < listValue.Count ? listValue[j] : string.Empty);
 					}
 				}
 				
@@ -160,9 +160,9 @@ public class GameData : SingletonMonoBehaviour<GameData>
 	
 		string txt = textArray.ToString();						// 리소스로부터 읽은 CSV 원본 문자열 가능....
 		List<List<string>> listTable = new List<List<string>>();
-		// Lines are split on carriage return and any newline is stripped, so both CRLF and lone CR
-		// endings work; files with only LF endings come back as one line.
-		string[] lineRow = txt.Split('\r');						// 라인 구분자로 스플릿
+		// Lines are split on carriage return and on newline, so CRLF, lone CR and LF endings all
+		// work; the empty entries between CR and LF are skipped below.
+		string[] lineRow = txt.Split('\r', '\n');						// 라인 구분자로 스플릿
 		
 		for (int i=0; i < lineRow.Length; i++)
 		{

@@ -62,10 +62,10 @@ public class UIDaily : SingletonMonoBehaviour<UIDaily> {
 			}
 			else
 			{
-				// Falls back to the full gap. The reward is due when the current time is more than
-				// 1 day past the stored time.
+				// Falls back to the full gap. The reward is due once the current time is past the
+				// stored time.
 				TimeSpan spTime = new TimeSpan(dtUtcTime.Ticks - dtDaily.Ticks);
-				if(spTime.TotalDays > 1)
+				if(spTime.TotalDays > 0)
 				{
 					bDaily = true;
 				}

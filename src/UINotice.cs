@@ -22,8 +22,8 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
 	}
 
     /// <summary>
-    /// Returns false when UIDaily is opened directly or when nothing is shown. Returns true when
-    /// the notice popup opens or when the index list is exactly {0}.
+    /// Returns false when UIDaily is opened directly, with no notice listed or none due. Returns true
+    /// when the notice popup opens or when the index list is exactly {0}.
     /// </summary>
     public bool OpenPopup()
     {
@@ -34,7 +34,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
         }
 
         // isCheck is true when _noticeTime is 0, when _noticeTime falls on today's UTC
-        // day-of-month, or when more than 24 hours have passed since _noticeTime.
+        // day-of-month, or when _noticeTime (the next notice time) has passed.
         bool isCheck = false;
         if (GameManager.Instance._playData._noticeTime == 0)
         {
@@ -49,7 +49,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
             }
             else
             {
-                if((GameManager.Instance.GetUtcTime().Ticks - dt.Ticks) > new TimeSpan(1, 0, 0, 0).Ticks)
+                if((GameManager.Instance.GetUtcTime().Ticks - dt.Ticks) > 0)
                 {
                     isCheck = true;
                 }
@@ -90,7 +90,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
             }
         }
 
-
+        UIDaily.Instance.Open();
         return false;
 
     }
@@ -204,6 +204,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
                     // A failed download closes this notice so the loop moves on to the next one.
                     ClosePopup(string.Empty);
                 }
+                www.Dispose();
             }
             yield return null;
             GameManager.Instance.OffLoading();

@@ -70,6 +70,11 @@ public class PopupTests
         SaveTimesAsOf(DateTime.UtcNow.AddHours(-25));
         GameRun later = GameRun.Lobby(first.DataDir, false);
         Assert.Contains("\"Daily Reward\"", later.Shown(Daily));
+
+        // Taken late one evening, the next day skipped: back the day after, before that hour, it is due again.
+        TakeDaily(later);
+        SaveTimesAsOf(DateTime.UtcNow.AddDays(-1).AddMinutes(10));
+        Assert.Contains("\"Daily Reward\"", GameRun.Lobby(first.DataDir, false).Shown(Daily));
     }
 
     [Fact]
@@ -83,9 +88,10 @@ public class PopupTests
         Assert.DoesNotContain(Notice, run.Shown("UIRoot/Popups/Notice"));
         Assert.Contains("\"Daily Reward\"", run.Shown(Daily));
 
-        // The reward left untaken: the notice still is not shown twice that day.
+        // The reward left untaken: the notice still is not shown twice that day, the reward is.
         GameRun again = new GameRun(run.DataDir).ToLobby();
         Assert.DoesNotContain(Notice, again.Shown("UIRoot/Popups/Notice"));
+        Assert.Contains("\"Daily Reward\"", again.Shown(Daily));
     }
 
     [Fact]

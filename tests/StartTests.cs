@@ -71,6 +71,12 @@ public class StartTests
     }
 
     [Fact]
+    public void MalformedDatabaseValueStillReachesLobby()
+    {
+        GameRun.WithDatabase(info => info["ShareCoin"] = "lots", () => Assert.True(new GameRun().ToLobby().Printed("FormatException")));
+    }
+
+    [Fact]
     public void NewerDatabaseVersionForcesUpdateAndNeverLoadsLobby()
     {
         string file = Path.Combine(Path.GetTempPath(), "game-db-" + Guid.NewGuid().ToString("N") + ".json");
@@ -199,5 +205,43 @@ public class StartTests
         Assert.Equal(2, rows.Count);
         Assert.Equal(2, rows[1].Count);
         Assert.Equal("1", rows[1]["level"]);
+    }
+
+    [Fact]
+    public void GameDataLoadsTablesWithNewlineEndingsAndShortRows()
+    {
+        // A root whose tables are saved with plain newline endings, level 3's row short of its last two cells.
+        string original = Engine.RootDir;
+        string root = Path.Combine(Path.GetTempPath(), "game-root-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(root, "Resources", "GameDataText"));
+        Directory.CreateSymbolicLink(Path.Combine(root, "stubs"), Path.Combine(original, "stubs"));
+        foreach (string dir in Directory.GetDirectories(Path.Combine(original, "Resources")))
+        {
+            if (Path.GetFileName(dir) != "GameDataText")
+            {
+                Directory.CreateSymbolicLink(Path.Combine(root, "Resources", Path.GetFileName(dir)), dir);
+            }
+        }
+        foreach (string file in Directory.GetFiles(Path.Combine(original, "Resources", "GameDataText")))
+        {
+            string text = File.ReadAllText(file).Replace("\r\n", "\n").Replace("\n3,55,45,35\n", "\n3,55\n");
+            File.WriteAllText(Path.Combine(root, "Resources", "GameDataText", Path.GetFileName(file)), text);
+        }
+        Engine.RootDir = root;
+        try
+        {
+            new GameRun().Do("frames 2");
+            GameData data = GameData.Instance;
+            Assert.Equal("6", data.GetGameData("select * from system where name = agecount")[0]["value"]);
+            Assert.Equal(10, data.GetGameData("select * from level").Count);
+            Hashtable row = data.GetGameData("select * from level where level = '3'")[0];
+            Assert.Equal(new[] { "55", "", "" }, new[] { row["A"], row["B"], row["C"] });
+            Assert.Equal("10", data.GetGameData("select * from level where level = '9'")[0]["A"]);
+        }
+        finally
+        {
+            Engine.RootDir = original;
+            Directory.Delete(root, true);
+        }
     }
 }

@@ -162,7 +162,7 @@ namespace SimpleJSON
             {
                 if (tmp.Length > 3) tmp += ", ";
                 tmp += "\n" + header;
-                tmp += string.Format("\"{0}\": {1}", item.Key, (item.Value.ToJSON(prefix + 1)));
+                tmp += string.Format("\"{0}\": {1}", JSONNode.Escape(item.Key), (item.Value.ToJSON(prefix + 1)));
             }
             tmp += "\n" + header + "}";
 
