@@ -63,11 +63,11 @@ public class MessagePopupManager : SingletonMonoBehaviour<MessagePopupManager>
 		this._messageLabel = transform.Find(this._sb.Append("Message").ToString()).GetComponent<UILabel>();
 		// The label's starting font sets the default: _fonts[0] means MALGUN, _fonts[1] means
 		// MALGUNBD, and anything else counts as MEIRYO.
-		if (this._messageLabel.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[0].name))
+		if (this._messageLabel.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUN].name))
 		{
 			this._defaultFontKind = FONT_KIND.MALGUN;
 		}
-		else if (this._messageLabel.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[1].name))
+		else if (this._messageLabel.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUNBD].name))
 		{
 			this._defaultFontKind = FONT_KIND.MALGUNBD;
 		}
@@ -151,7 +151,7 @@ public class MessagePopupManager : SingletonMonoBehaviour<MessagePopupManager>
 		case LANGUAGE.JPN:
 			if (this._currentFontKind != FONT_KIND.MEIRYO)
 			{
-				this._messageLabel.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[2];
+				this._messageLabel.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MEIRYO];
 				this._currentFontKind = FONT_KIND.MEIRYO;
 			}
 			break;
@@ -163,11 +163,11 @@ public class MessagePopupManager : SingletonMonoBehaviour<MessagePopupManager>
 				switch (this._defaultFontKind)
 				{
 				case FONT_KIND.MALGUN:
-					this._messageLabel.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[0];
+					this._messageLabel.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUN];
 					this._currentFontKind = FONT_KIND.MALGUN;
 					break;
 				case FONT_KIND.MALGUNBD:
-					this._messageLabel.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[1];
+					this._messageLabel.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUNBD];
 					this._currentFontKind = FONT_KIND.MALGUNBD;
 					break;
 				}

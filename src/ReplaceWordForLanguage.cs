@@ -18,10 +18,10 @@ public class ReplaceWordForLanguage : MonoBehaviour
 		_label = transform.GetComponent<UILabel>();
 		// The default font is found by name match against _fonts[0] or _fonts[1]; any other font
 		// counts as MEIRYO. Needs MessageManager to exist before this Awake.
-		if (_label.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[0].name)) {
+		if (_label.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUN].name)) {
 			_defaultFontKind = FONT_KIND.MALGUN;
 		}	
-		else if (_label.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[1].name)) {
+		else if (_label.bitmapFont.name.Equals(SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUNBD].name)) {
 			_defaultFontKind = FONT_KIND.MALGUNBD;
 		}
 		else {
@@ -51,7 +51,7 @@ public class ReplaceWordForLanguage : MonoBehaviour
 		switch(lang) {
 		case LANGUAGE.JPN:
 			if (_currentFontKind != FONT_KIND.MEIRYO) {
-				_label.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[2];
+				_label.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MEIRYO];
 				_currentFontKind = FONT_KIND.MEIRYO;
 			}
 			break;
@@ -62,12 +62,12 @@ public class ReplaceWordForLanguage : MonoBehaviour
 			if (_currentFontKind != _defaultFontKind) {
 				switch(_defaultFontKind) {
 				case FONT_KIND.MALGUN:
-					_label.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[0];
+					_label.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUN];
 					_currentFontKind = FONT_KIND.MALGUN;
 					break;
 
 				case FONT_KIND.MALGUNBD:
-					_label.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[1];
+					_label.bitmapFont = SingletonMonoBehaviour<MessageManager>.Instance._fonts[(int)FONT_KIND.MALGUNBD];
 					_currentFontKind = FONT_KIND.MALGUNBD;
 					break;
 				}
