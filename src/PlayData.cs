@@ -491,31 +491,31 @@ public class PlayData
 		{
 		case 0:
 			this._achieveCurrent[0] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(0, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(0, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 1:
 			this._achieveCurrent[1] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(1, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(1, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 2:
 			this._achieveCurrent[2] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(2, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(2, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 3:
 			this._achieveCurrent[3] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(3, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(3, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 4:
 			this._achieveCurrent[4] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(4, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(4, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 5:
 			this._achieveCurrent[5] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(5, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(5, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 6:
 			this._achieveCurrent[6] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(6, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(6, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 7:
 			this._achieveCurrent[7] += count;
@@ -524,11 +524,11 @@ public class PlayData
 			break;
 		case 8:
 			this._achieveCurrent[8] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(8, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(8, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		case 9:
 			this._achieveCurrent[9] += count;
-			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(9, (double)count, new Action<bool>(this.SavePlayInfo));
+			SingletonMonoBehaviour<SocialManager>.Instance.UnlockAchievement(9, count, new Action<bool>(this.SavePlayInfo));
 			break;
 		}
 	}
