@@ -111,7 +111,7 @@ public class UINotice : SingletonMonoBehaviour<UINotice>
         int curIndex = 0;
         bool _isActive = false;
 
-        bool _isRandom = ((_popupIndex[0] == -1) ? true : false);
+        bool _isRandom = (_popupIndex[0] == -1);
 
         while(curIndex < destindex)
         {
