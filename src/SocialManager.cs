@@ -108,13 +108,10 @@ public class SocialManager : SingletonMonoBehaviour<SocialManager>
 
     public void ReportScore(long score, string leaderBoardId)
     {
-        string id = string.Empty;
-        id = leaderBoardId;
-            
         if (IsLogin)
         {
             // The result is ignored. The score is only sent when the player is signed in.
-            Social.ReportScore(score, id, (success) =>
+            Social.ReportScore(score, leaderBoardId, (success) =>
             {
             });
         }
