@@ -14,10 +14,10 @@ public struct PRODUCT_INFO
     /// <summary>
     /// Present count starts at 0 and kind at NONE; callers set them afterwards.
     /// </summary>
-    public PRODUCT_INFO(decimal price, string str, string id, bool hasReceipt)
+    public PRODUCT_INFO(decimal price, string priceString, string id, bool hasReceipt)
     {
         _price = price; 
-        _priceString = str; 
+        _priceString = priceString; 
         _id = id; 
         _hasReceipt = hasReceipt;
 
