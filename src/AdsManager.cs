@@ -71,7 +71,7 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
         Ads.Configure(_adcolonyAppId, appOption, _adcolonyZoneId);
     }
 
-    private void Ads_OnAudioStopped(InterstitialAd obj)
+    private void Ads_OnAudioStopped(InterstitialAd ad)
     {
         if (SingletonMonoBehaviour<GameManager>.Instance.isBgm)
         {
@@ -79,7 +79,7 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
         }
     }
 
-    private void Ads_OnAudioStarted(InterstitialAd obj)
+    private void Ads_OnAudioStarted(InterstitialAd ad)
     {
         if (SingletonMonoBehaviour<GameManager>.Instance.isBgm)
         {
@@ -87,7 +87,7 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
         }
     }
 
-    private void Ads_OnExpiring(InterstitialAd obj)
+    private void Ads_OnExpiring(InterstitialAd ad)
     {
         _isAdColonyCanRequest = true;
         RequestAdcolony();
@@ -98,13 +98,13 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
         _isAdColonyCanRequest = true;
     }
 
-    private void Ads_OnRequestInterstitial(InterstitialAd obj)
+    private void Ads_OnRequestInterstitial(InterstitialAd ad)
     {
-        _Ad = obj;
+        _Ad = ad;
         _isAdColonyCanRequest = false;
     }
 
-    private void Ads_OnClosed(InterstitialAd obj)
+    private void Ads_OnClosed(InterstitialAd ad)
     {
         _isAdColonyCanRequest = true;
         RequestAdcolony();
@@ -112,7 +112,7 @@ public class AdsManager : SingletonMonoBehaviour<AdsManager> {
         _action(true);
     }
 
-    private void Ads_OnConfigurationCompleted(List<Zone> obj)
+    private void Ads_OnConfigurationCompleted(List<Zone> zones)
     {
         _isAdColonyCanRequest = true;
 
