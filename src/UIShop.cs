@@ -138,7 +138,7 @@ public class UIShop : SingletonMonoBehaviour<UIShop>
 
             while (_it.MoveNext())
             {
-                PRESENT_INFO info = (PRESENT_INFO)_it.Current;
+                PRESENT_INFO info = _it.Current;
 
                 if (_info[i]._id.Equals(info._storeId))
                 {
