@@ -144,9 +144,9 @@ public class UIShop : SingletonMonoBehaviour<UIShop>
                 {
                     // PRODUCT_INFO is copied out, changed and written back, so the list element
                     // itself gets the kind.
-                    PRODUCT_INFO info2 = _info[i];
-                    info2._purchaseKind = (PURCHASE_KIND)info._index;
-                    _info[i] = info2;
+                    PRODUCT_INFO product = _info[i];
+                    product._purchaseKind = (PURCHASE_KIND)info._index;
+                    _info[i] = product;
                     break;
                 }
             }
