@@ -54,9 +54,9 @@ public class CAge : MonoBehaviour
 	public void MoveCloud(){
 		// Random.Range(int,int) excludes the upper bound, so this is a fair 0/1 pick; all clouds
 		// share the direction, speed is 0.003, 0.006 or 0.009.
-		bool rand = Random.Range (0, 2) == 0;
+		bool moveDir = Random.Range (0, 2) == 0;
 		for(int i = 0; i < _clounds.Length; ++i){
-			_clounds[i].StartMove(rand, Random.Range(1, 4) * 0.003f);
+			_clounds[i].StartMove(moveDir, Random.Range(1, 4) * 0.003f);
 		}
 	}
 
