@@ -397,7 +397,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         {
             // A missing key means on; only a stored 1 is on, any other value is off.
             if (EncryptedPlayerPrefs.HasKey("NOTIFICATION"))
-                return EncryptedPlayerPrefs.GetInt("NOTIFICATION").Equals(1) ? true : false;
+                return EncryptedPlayerPrefs.GetInt("NOTIFICATION").Equals(1);
             else
                 return true;
         }
@@ -414,7 +414,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         get
         {
             if (EncryptedPlayerPrefs.HasKey("BGM"))
-                return EncryptedPlayerPrefs.GetInt("BGM").Equals(1) ? true : false;
+                return EncryptedPlayerPrefs.GetInt("BGM").Equals(1);
             else
                 return true;
         }
@@ -430,7 +430,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         get
         {
             if (EncryptedPlayerPrefs.HasKey("Effect"))
-                return EncryptedPlayerPrefs.GetInt("Effect").Equals(1) ? true : false;
+                return EncryptedPlayerPrefs.GetInt("Effect").Equals(1);
             else
                 return true;
         }
