@@ -701,8 +701,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         {
             // The stored string goes through ConvertData.LoadData before JSON parsing;
             // SavePlayInfo writes it through ConvertData.SaveData.
-            CPlayerData pra = JsonUtility.FromJson<CPlayerData>((string)ConvertData.LoadData(EncryptedPlayerPrefs.GetString(FILENAME)));
-            pra.MoveToData(_playData);
+            CPlayerData playerData = JsonUtility.FromJson<CPlayerData>((string)ConvertData.LoadData(EncryptedPlayerPrefs.GetString(FILENAME)));
+            playerData.MoveToData(_playData);
         }
         else
         {
@@ -736,9 +736,9 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     }
     public void SavePlayInfo(Action<bool> action = null)
     {
-        CPlayerData pra = new CPlayerData(_playData);
+        CPlayerData playerData = new CPlayerData(_playData);
 
-        string str = ConvertData.SaveData(JsonUtility.ToJson(pra));
+        string str = ConvertData.SaveData(JsonUtility.ToJson(playerData));
         EncryptedPlayerPrefs.SetString(FILENAME, str);
 
         // The action only ever receives true, after the write.
