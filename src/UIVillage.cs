@@ -354,7 +354,7 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
                 _sb.Length = 0;
                 _sb.Append("comingsoon");
                 // A stored 1 means the age is playable; any other value marks it as coming soon.
-                age._comingSoon = Convert.ToInt32(ageDataList[j][_sb.ToString()].ToString()) == 1 ? false : true;
+                age._comingSoon = Convert.ToInt32(ageDataList[j][_sb.ToString()].ToString()) != 1;
 
                 _sb.Length = 0;
                 _sb.Append("depth");
@@ -669,7 +669,7 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
     /// </summary>
     public bool IsNextAgeExist()
     {
-        if ((int)SingletonMonoBehaviour<GameManager>.Instance._playData._ageKind + 1 >= (int)_ageList.Length)
+        if ((int)SingletonMonoBehaviour<GameManager>.Instance._playData._ageKind + 1 >= _ageList.Length)
         {
             IngameUIController.Instance.OffAdsPointButton();
             return false;
