@@ -240,7 +240,7 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
         ageCount = Convert.ToInt32(list[0]["value"].ToString());
         _ageList = new List<AGE_INFO>[ageCount];
         List<Hashtable> ageDataList = null;
-        string[] posX;
+        string[] effectPositions;
 
         string[] pos;
 
@@ -339,11 +339,11 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
                 _sb.Append("pointpos");
                 // Effect points are "x/y" pairs joined by '&', e.g. "10/20&30/40" gives two
                 // positions.
-                posX = ageDataList[j][_sb.ToString()].ToString().Split('&');
-                age._effectLocalPos = new Vector3[posX.Length];
-                for (int k = 0; k < posX.Length; ++k)
+                effectPositions = ageDataList[j][_sb.ToString()].ToString().Split('&');
+                age._effectLocalPos = new Vector3[effectPositions.Length];
+                for (int k = 0; k < effectPositions.Length; ++k)
                 {
-                    pos = posX[k].Split('/');
+                    pos = effectPositions[k].Split('/');
                     age._effectLocalPos[k] = new Vector3(Convert.ToSingle(pos[0]), Convert.ToSingle(pos[1]), 0);
                 }
 
