@@ -25,7 +25,7 @@ public class CBuilding : CObject
     /// </summary>
     Vector3[] _scale = { new Vector3(1f, 1f, 1f), new Vector3(0.7f, 0.7f, 0.7f) };
 
-    public Vector3 _flyingPointTr
+    public Vector3 _flyingPointPos
     {
         get
         {

@@ -32,7 +32,7 @@ public class FlyingPoint : CObject
 		_start = _transform.position = position;
 		// Target is read at start from the current age's building; it is not followed if that
 		// building moves.
-		_end = SingletonMonoBehaviour<UIVillage>.Instance._currentAge._building._flyingPointTr;
+		_end = SingletonMonoBehaviour<UIVillage>.Instance._currentAge._building._flyingPointPos;
 		_transform.localScale = _startScale;
 		ObjectOn();
 	}
