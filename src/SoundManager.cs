@@ -61,23 +61,23 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 			// because the first mixer's name decides which one goes into slot 0.
 			if(tempMixer[0].name.Equals("BGM"))
 			{
-                _audioMixer[0] = tempMixer[0];
-                _audioMixer[1] = tempMixer[1];
+                _audioMixer[(int)AUDIOMIXER.BGM] = tempMixer[0];
+                _audioMixer[(int)AUDIOMIXER.EFFECT] = tempMixer[1];
 
-				mixerGroup[0] = _audioMixer[0].FindMatchingGroups("Master")[0];
-                mixerGroup[1] = _audioMixer[1].FindMatchingGroups("Master")[0];
-                mixerGroup[2] = _audioMixer[1].FindMatchingGroups("convince")[0];
-                mixerGroup[3] = _audioMixer[1].FindMatchingGroups("fireworks")[0];
+				mixerGroup[(int)AUDIOMIXERGROUP.BGM_MASTER] = _audioMixer[(int)AUDIOMIXER.BGM].FindMatchingGroups("Master")[0];
+                mixerGroup[(int)AUDIOMIXERGROUP.EFFECT_MASTER] = _audioMixer[(int)AUDIOMIXER.EFFECT].FindMatchingGroups("Master")[0];
+                mixerGroup[(int)AUDIOMIXERGROUP.EFFECT_CONVICECHILD] = _audioMixer[(int)AUDIOMIXER.EFFECT].FindMatchingGroups("convince")[0];
+                mixerGroup[(int)AUDIOMIXERGROUP.EFFECT_FIREWORKS] = _audioMixer[(int)AUDIOMIXER.EFFECT].FindMatchingGroups("fireworks")[0];
             }
 			else
 			{
-                _audioMixer[0] = tempMixer[1];
-                _audioMixer[1] = tempMixer[0];
+                _audioMixer[(int)AUDIOMIXER.BGM] = tempMixer[1];
+                _audioMixer[(int)AUDIOMIXER.EFFECT] = tempMixer[0];
 
-                mixerGroup[0] = _audioMixer[0].FindMatchingGroups("Master")[0];
-                mixerGroup[1] = _audioMixer[1].FindMatchingGroups("Master")[0];
-                mixerGroup[2] = _audioMixer[1].FindMatchingGroups("convince")[0];
-                mixerGroup[3] = _audioMixer[1].FindMatchingGroups("fireworks")[0];
+                mixerGroup[(int)AUDIOMIXERGROUP.BGM_MASTER] = _audioMixer[(int)AUDIOMIXER.BGM].FindMatchingGroups("Master")[0];
+                mixerGroup[(int)AUDIOMIXERGROUP.EFFECT_MASTER] = _audioMixer[(int)AUDIOMIXER.EFFECT].FindMatchingGroups("Master")[0];
+                mixerGroup[(int)AUDIOMIXERGROUP.EFFECT_CONVICECHILD] = _audioMixer[(int)AUDIOMIXER.EFFECT].FindMatchingGroups("convince")[0];
+                mixerGroup[(int)AUDIOMIXERGROUP.EFFECT_FIREWORKS] = _audioMixer[(int)AUDIOMIXER.EFFECT].FindMatchingGroups("fireworks")[0];
             }
 		}            
 
