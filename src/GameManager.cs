@@ -397,7 +397,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         {
             // A missing key means on; only a stored 1 is on, any other value is off.
             if (EncryptedPlayerPrefs.HasKey("NOTIFICATION"))
-                return EncryptedPlayerPrefs.GetInt("NOTIFICATION").Equals(1) ? true : false;
+                return EncryptedPlayerPrefs.GetInt("NOTIFICATION").Equals(1);
             else
                 return true;
         }
@@ -414,7 +414,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         get
         {
             if (EncryptedPlayerPrefs.HasKey("BGM"))
-                return EncryptedPlayerPrefs.GetInt("BGM").Equals(1) ? true : false;
+                return EncryptedPlayerPrefs.GetInt("BGM").Equals(1);
             else
                 return true;
         }
@@ -430,7 +430,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         get
         {
             if (EncryptedPlayerPrefs.HasKey("Effect"))
-                return EncryptedPlayerPrefs.GetInt("Effect").Equals(1) ? true : false;
+                return EncryptedPlayerPrefs.GetInt("Effect").Equals(1);
             else
                 return true;
         }
@@ -701,8 +701,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         {
             // The stored string goes through ConvertData.LoadData before JSON parsing;
             // SavePlayInfo writes it through ConvertData.SaveData.
-            CPlayerData pra = JsonUtility.FromJson<CPlayerData>((string)ConvertData.LoadData(EncryptedPlayerPrefs.GetString(FILENAME)));
-            pra.MoveToData(_playData);
+            CPlayerData playerData = JsonUtility.FromJson<CPlayerData>((string)ConvertData.LoadData(EncryptedPlayerPrefs.GetString(FILENAME)));
+            playerData.MoveToData(_playData);
         }
         else
         {
@@ -736,9 +736,9 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     }
     public void SavePlayInfo(Action<bool> action = null)
     {
-        CPlayerData pra = new CPlayerData(_playData);
+        CPlayerData playerData = new CPlayerData(_playData);
 
-        string str = ConvertData.SaveData(JsonUtility.ToJson(pra));
+        string str = ConvertData.SaveData(JsonUtility.ToJson(playerData));
         EncryptedPlayerPrefs.SetString(FILENAME, str);
 
         // The action only ever receives true, after the write.

@@ -240,7 +240,7 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
         ageCount = Convert.ToInt32(list[0]["value"].ToString());
         _ageList = new List<AGE_INFO>[ageCount];
         List<Hashtable> ageDataList = null;
-        string[] posX;
+        string[] effectPositions;
 
         string[] pos;
 
@@ -339,11 +339,11 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
                 _sb.Append("pointpos");
                 // Effect points are "x/y" pairs joined by '&', e.g. "10/20&30/40" gives two
                 // positions.
-                posX = ageDataList[j][_sb.ToString()].ToString().Split('&');
-                age._effectLocalPos = new Vector3[posX.Length];
-                for (int k = 0; k < posX.Length; ++k)
+                effectPositions = ageDataList[j][_sb.ToString()].ToString().Split('&');
+                age._effectLocalPos = new Vector3[effectPositions.Length];
+                for (int k = 0; k < effectPositions.Length; ++k)
                 {
-                    pos = posX[k].Split('/');
+                    pos = effectPositions[k].Split('/');
                     age._effectLocalPos[k] = new Vector3(Convert.ToSingle(pos[0]), Convert.ToSingle(pos[1]), 0);
                 }
 
@@ -354,7 +354,7 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
                 _sb.Length = 0;
                 _sb.Append("comingsoon");
                 // A stored 1 means the age is playable; any other value marks it as coming soon.
-                age._comingSoon = Convert.ToInt32(ageDataList[j][_sb.ToString()].ToString()) == 1 ? false : true;
+                age._comingSoon = Convert.ToInt32(ageDataList[j][_sb.ToString()].ToString()) != 1;
 
                 _sb.Length = 0;
                 _sb.Append("depth");
@@ -669,7 +669,7 @@ public class UIVillage : SingletonMonoBehaviour<UIVillage>
     /// </summary>
     public bool IsNextAgeExist()
     {
-        if ((int)SingletonMonoBehaviour<GameManager>.Instance._playData._ageKind + 1 >= (int)_ageList.Length)
+        if ((int)SingletonMonoBehaviour<GameManager>.Instance._playData._ageKind + 1 >= _ageList.Length)
         {
             IngameUIController.Instance.OffAdsPointButton();
             return false;
