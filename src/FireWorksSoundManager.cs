@@ -30,7 +30,7 @@ public class FireWorksSoundManager : MonoBehaviour
             time += Time.deltaTime;
             if(time >= _lenth)
             {
-                // Picks one of the clip ids 25 to 30; the upper bound is exclusive.
+                // Picks one of the clips FIRE1 to FIRE6; the upper bound is exclusive.
                 SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShotDefaultSource(AUDIOMIXERGROUP.EFFECT_FIREWORKS, (AUDIOCLIP)Random.Range((int)AUDIOCLIP.FIRE1, (int)AUDIOCLIP.FIRE6 + 1));
                 // Carries the overshoot into the next cycle so sound timing does not drift frame
                 // by frame.
