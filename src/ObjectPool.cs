@@ -165,41 +165,41 @@ public class ObjectPool : SingletonMonoBehaviour<ObjectPool>
 
 	public void ClearAll(params object[] ignore)
 	{
-		List<POOL_NAME> list = new List<POOL_NAME>();
-		List<POOL_NAME> list2 = new List<POOL_NAME>();
+		List<POOL_NAME> ignoreList = new List<POOL_NAME>();
+		List<POOL_NAME> clearList = new List<POOL_NAME>();
 		// Each ignore entry must be a boxed POOL_NAME, or the cast throws InvalidCastException.
 		for (int i = 0; i < ignore.Length; i++)
 		{
-			list.Add((POOL_NAME)ignore[i]);
+			ignoreList.Add((POOL_NAME)ignore[i]);
 		}
 		IEnumerator enumerator = this._poolDictionary.Values.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
 			this._returnData = (PoolDataStruct)enumerator.Current;
-			bool flag = false;
-			for (int j = 0; j < list.Count; j++)
+			bool isIgnored = false;
+			for (int j = 0; j < ignoreList.Count; j++)
 			{
-				if (list[j].Equals(this._returnData._poolName))
+				if (ignoreList[j].Equals(this._returnData._poolName))
 				{
-					flag = true;
+					isIgnored = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!isIgnored)
 			{
-				list2.Add(this._returnData._poolName);
+				clearList.Add(this._returnData._poolName);
 			}
 		}
 		// Names are collected first because removing entries while enumerating Values would throw
 		// InvalidOperationException.
-		for (int k = 0; k < list2.Count; k++)
+		for (int k = 0; k < clearList.Count; k++)
 		{
-			while (this._poolDictionary[list2[k]]._queue.Count > 0)
+			while (this._poolDictionary[clearList[k]]._queue.Count > 0)
 			{
-				UnityEngine.Object.Destroy(this._poolDictionary[list2[k]]._queue.Dequeue()._gameobject);
+				UnityEngine.Object.Destroy(this._poolDictionary[clearList[k]]._queue.Dequeue()._gameobject);
 			}
-			this._poolDictionary[list2[k]]._queue.Clear();
-			this._poolDictionary.Remove(list2[k]);
+			this._poolDictionary[clearList[k]]._queue.Clear();
+			this._poolDictionary.Remove(clearList[k]);
 		}
 	}
 
