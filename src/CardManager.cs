@@ -1642,7 +1642,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                     rand = UnityEngine.Random.Range(0, makeCardKindList.Count);
                     _shuffleSrc = bottomCard[i];
 
-                    _shuffleDesc = GetChangeCard_UpNumbe(_shuffleSrc._cardNum, makeCardKindList[rand]);
+                    _shuffleDesc = GetChangeCard_SameCard(_shuffleSrc._cardNum, makeCardKindList[rand]);
                     makeCardKindList.RemoveAt(rand);
                     if (null != _shuffleDesc)
                     {
@@ -1689,11 +1689,11 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                             {
                                 case POOL_NAME.SPADE:
                                 case POOL_NAME.CLOVER:
-                                    _shuffleDesc = GetChangeCard_UpNumbe(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.SPADE : POOL_NAME.CLOVER);
+                                    _shuffleDesc = GetChangeCard_SameCard(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.SPADE : POOL_NAME.CLOVER);
                                     break;
                                 case POOL_NAME.DIAMOND:
                                 case POOL_NAME.HEART:
-                                    _shuffleDesc = GetChangeCard_UpNumbe(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.DIAMOND : POOL_NAME.HEART);
+                                    _shuffleDesc = GetChangeCard_SameCard(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.DIAMOND : POOL_NAME.HEART);
                                     break;
                             }
 
@@ -1843,7 +1843,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
     /// Finds the first card of exactly this rank and suit, tableau first, then stock. Returns null
     /// if there is none.
     /// </summary>
-    private CCard GetChangeCard_UpNumbe(int CardNum, POOL_NAME poolName)
+    private CCard GetChangeCard_SameCard(int CardNum, POOL_NAME poolName)
     {
         for (int i = 0; i < _lineCardList.Length; i++)
         {
