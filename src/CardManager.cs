@@ -1659,7 +1659,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
         if (UnityEngine.Random.Range(0, 100) <= SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._cPercentCount)
         {
             // Counts column tops per rank, so cardNum[r - 1] is the number of tops of rank r.
-            int[] cardNum = new int[13];
+            int[] cardNum = new int[_oneKindCardCount];
             for (int i = 0; i < bottomCard.Length; i++)
             {
                 cardNum[bottomCard[i]._cardNum - 1]++;
