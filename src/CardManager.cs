@@ -1665,18 +1665,18 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                 cardNum[bottomCard[i]._cardNum - 1]++;
             }
 
-            int minimumNum = 0;
+            int changeNum = 0;
             for (int i = 0; i < cardNum.Length; i++)
             {
                 if (cardNum[i] > 2)
                 {
                     // Picks a different rank in 1..13 for the exchange, never the crowded rank
                     // itself.
-                    minimumNum = UnityEngine.Random.Range(1, 14);
+                    changeNum = UnityEngine.Random.Range(1, 14);
 
-                    while (minimumNum == i + 1)
+                    while (changeNum == i + 1)
                     {
-                        minimumNum = UnityEngine.Random.Range(1, 14);
+                        changeNum = UnityEngine.Random.Range(1, 14);
                     }
 
                     for (int j = 0; j < _lineCardList.Length; j++)
@@ -1689,11 +1689,11 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                             {
                                 case POOL_NAME.SPADE:
                                 case POOL_NAME.CLOVER:
-                                    _shuffleDesc = GetChangeCard_SameCard(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.SPADE : POOL_NAME.CLOVER);
+                                    _shuffleDesc = GetChangeCard_SameCard(changeNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.SPADE : POOL_NAME.CLOVER);
                                     break;
                                 case POOL_NAME.DIAMOND:
                                 case POOL_NAME.HEART:
-                                    _shuffleDesc = GetChangeCard_SameCard(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.DIAMOND : POOL_NAME.HEART);
+                                    _shuffleDesc = GetChangeCard_SameCard(changeNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.DIAMOND : POOL_NAME.HEART);
                                     break;
                             }
 
