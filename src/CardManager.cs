@@ -3263,7 +3263,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                 {
                     case (int)INDEX_KIND.APPEARBASE:
                         {
-                            int randNum = 0;
+                            int appearSlot = 0;
                             _appear3Card.Clear();
                             _appear3CardRevers.Clear();
                             // Undo of a recycle. Every stock card animates back to its waste
@@ -3280,15 +3280,15 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                                 switch (i)
                                 {
                                     case 0:
-                                        randNum = 0;
+                                        appearSlot = 0;
                                         AddAppearCard(_appearCardList[i], 1);
                                         break;
                                     case 1:
-                                        randNum = 1;
+                                        appearSlot = 1;
                                         AddAppearCard(_appearCardList[i], 2);
                                         break;
                                     default:
-                                        randNum = 2;
+                                        appearSlot = 2;
                                         _appear3CardRevers.Push(_appearCardList[i]);
                                         break;
                                 }
@@ -3297,7 +3297,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                                 // Depth decreases along the list. Example: with 5 cards, card 0
                                 // gets 16 and card 4 gets 0.
                                 info._depth = (_appearCardList.Count - 1 - i) * 4;
-                                _appearCardList[i].UndoCard(UNDO_KIND.BASETOAPPEAR, info, index: randNum, isBaseAppearLastCard: isFinish);
+                                _appearCardList[i].UndoCard(UNDO_KIND.BASETOAPPEAR, info, index: appearSlot, isBaseAppearLastCard: isFinish);
                             }
 
                             // Cards after the second one were pushed onto a reversal stack, so
