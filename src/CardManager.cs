@@ -2674,7 +2674,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
         SingletonMonoBehaviour<StageManager>.Instance.CanSaveGame(false);
         
 
-        int index = 0;
+        int completeResultCount = 0;
 
         bool Line1 = false;
         bool Line2 = false;
@@ -2682,33 +2682,33 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
         bool Line4 = false;
         // Repeats single auto-moves until all four foundations hold 13 cards. Each move is awaited
         // through _isCardProcessing and _isCardPushPullCount.
-        while (index < 4)
+        while (completeResultCount < 4)
         {
             SetCardProcessing(true);
             AutoCompleteProc();
 
             if (!Line1 && _resultCardList[0].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line1 = true;
             }
             if (!Line2 && _resultCardList[1].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line2 = true;
             }
             if (!Line3 && _resultCardList[2].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line3 = true;
             }
             if (!Line4 && _resultCardList[3].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line4 = true;
             }
 
-            if (index == 4)
+            if (completeResultCount == 4)
             {
                 SetCardProcessing(false);
             }
