@@ -48,7 +48,7 @@ public class UINewGameCardChange : SingletonMonoBehaviour<UINewGameCardChange> {
 
         // Message 30 gets the target kind's number: kind 0 switches to 3, any other kind switches
         // to 1.
-        _content.text = string.Format(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(30), (int)SingletonMonoBehaviour<StageManager>.Instance._gameKind == 0 ? 3 : 1);
+        _content.text = string.Format(SingletonMonoBehaviour<MessageManager>.Instance.GetMessage(30), SingletonMonoBehaviour<StageManager>.Instance._gameKind == GAME_KIND.ONE ? 3 : 1);
 
         if(SingletonMonoBehaviour<GameManager>.Instance._playData._isCardSwitchItem)
         {
