@@ -229,8 +229,7 @@ public class GameSaveData
         {
             return null;
         }
-        GameSaveData gcd = (GameSaveData)ConvertData.LoadData(EncryptedPlayerPrefs.GetString(_saveFileName));
-        return gcd;
+        return (GameSaveData)ConvertData.LoadData(EncryptedPlayerPrefs.GetString(_saveFileName));
     }
 
     /// <summary>
