@@ -1642,7 +1642,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                     rand = UnityEngine.Random.Range(0, makeCardKindList.Count);
                     _shuffleSrc = bottomCard[i];
 
-                    _shuffleDesc = GetChangeCard_UpNumbe(_shuffleSrc._cardNum, makeCardKindList[rand]);
+                    _shuffleDesc = GetChangeCard_SameCard(_shuffleSrc._cardNum, makeCardKindList[rand]);
                     makeCardKindList.RemoveAt(rand);
                     if (null != _shuffleDesc)
                     {
@@ -1659,24 +1659,24 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
         if (UnityEngine.Random.Range(0, 100) <= SingletonMonoBehaviour<FireBaseDatabaseManager>.Instance._cPercentCount)
         {
             // Counts column tops per rank, so cardNum[r - 1] is the number of tops of rank r.
-            int[] cardNum = new int[13];
+            int[] cardNum = new int[_oneKindCardCount];
             for (int i = 0; i < bottomCard.Length; i++)
             {
                 cardNum[bottomCard[i]._cardNum - 1]++;
             }
 
-            int minimumNum = 0;
+            int changeNum = 0;
             for (int i = 0; i < cardNum.Length; i++)
             {
                 if (cardNum[i] > 2)
                 {
                     // Picks a different rank in 1..13 for the exchange, never the crowded rank
                     // itself.
-                    minimumNum = UnityEngine.Random.Range(1, 14);
+                    changeNum = UnityEngine.Random.Range(1, 14);
 
-                    while (minimumNum == i + 1)
+                    while (changeNum == i + 1)
                     {
-                        minimumNum = UnityEngine.Random.Range(1, 14);
+                        changeNum = UnityEngine.Random.Range(1, 14);
                     }
 
                     for (int j = 0; j < _lineCardList.Length; j++)
@@ -1689,11 +1689,11 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                             {
                                 case POOL_NAME.SPADE:
                                 case POOL_NAME.CLOVER:
-                                    _shuffleDesc = GetChangeCard_UpNumbe(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.SPADE : POOL_NAME.CLOVER);
+                                    _shuffleDesc = GetChangeCard_SameCard(changeNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.SPADE : POOL_NAME.CLOVER);
                                     break;
                                 case POOL_NAME.DIAMOND:
                                 case POOL_NAME.HEART:
-                                    _shuffleDesc = GetChangeCard_UpNumbe(minimumNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.DIAMOND : POOL_NAME.HEART);
+                                    _shuffleDesc = GetChangeCard_SameCard(changeNum, UnityEngine.Random.Range(0, 2) == 0 ? POOL_NAME.DIAMOND : POOL_NAME.HEART);
                                     break;
                             }
 
@@ -1843,7 +1843,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
     /// Finds the first card of exactly this rank and suit, tableau first, then stock. Returns null
     /// if there is none.
     /// </summary>
-    private CCard GetChangeCard_UpNumbe(int CardNum, POOL_NAME poolName)
+    private CCard GetChangeCard_SameCard(int CardNum, POOL_NAME poolName)
     {
         for (int i = 0; i < _lineCardList.Length; i++)
         {
@@ -2674,7 +2674,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
         SingletonMonoBehaviour<StageManager>.Instance.CanSaveGame(false);
         
 
-        int index = 0;
+        int completeResultCount = 0;
 
         bool Line1 = false;
         bool Line2 = false;
@@ -2682,33 +2682,33 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
         bool Line4 = false;
         // Repeats single auto-moves until all four foundations hold 13 cards. Each move is awaited
         // through _isCardProcessing and _isCardPushPullCount.
-        while (index < 4)
+        while (completeResultCount < 4)
         {
             SetCardProcessing(true);
             AutoCompleteProc();
 
             if (!Line1 && _resultCardList[0].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line1 = true;
             }
             if (!Line2 && _resultCardList[1].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line2 = true;
             }
             if (!Line3 && _resultCardList[2].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line3 = true;
             }
             if (!Line4 && _resultCardList[3].Count == _oneKindCardCount)
             {
-                index++;
+                completeResultCount++;
                 Line4 = true;
             }
 
-            if (index == 4)
+            if (completeResultCount == 4)
             {
                 SetCardProcessing(false);
             }
@@ -3263,7 +3263,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                 {
                     case (int)INDEX_KIND.APPEARBASE:
                         {
-                            int randNum = 0;
+                            int appearSlot = 0;
                             _appear3Card.Clear();
                             _appear3CardRevers.Clear();
                             // Undo of a recycle. Every stock card animates back to its waste
@@ -3280,15 +3280,15 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                                 switch (i)
                                 {
                                     case 0:
-                                        randNum = 0;
+                                        appearSlot = 0;
                                         AddAppearCard(_appearCardList[i], 1);
                                         break;
                                     case 1:
-                                        randNum = 1;
+                                        appearSlot = 1;
                                         AddAppearCard(_appearCardList[i], 2);
                                         break;
                                     default:
-                                        randNum = 2;
+                                        appearSlot = 2;
                                         _appear3CardRevers.Push(_appearCardList[i]);
                                         break;
                                 }
@@ -3297,7 +3297,7 @@ public class CardManager : SingletonMonoBehaviour<CardManager>
                                 // Depth decreases along the list. Example: with 5 cards, card 0
                                 // gets 16 and card 4 gets 0.
                                 info._depth = (_appearCardList.Count - 1 - i) * 4;
-                                _appearCardList[i].UndoCard(UNDO_KIND.BASETOAPPEAR, info, index: randNum, isBaseAppearLastCard: isFinish);
+                                _appearCardList[i].UndoCard(UNDO_KIND.BASETOAPPEAR, info, index: appearSlot, isBaseAppearLastCard: isFinish);
                             }
 
                             // Cards after the second one were pushed onto a reversal stack, so
