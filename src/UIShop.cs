@@ -138,15 +138,15 @@ public class UIShop : SingletonMonoBehaviour<UIShop>
 
             while (_it.MoveNext())
             {
-                PRESENT_INFO info = _it.Current;
+                PRESENT_INFO info = (PRESENT_INFO)_it.Current;
 
                 if (_info[i]._id.Equals(info._storeId))
                 {
                     // PRODUCT_INFO is copied out, changed and written back, so the list element
                     // itself gets the kind.
-                    PRODUCT_INFO product = _info[i];
-                    product._purchaseKind = (PURCHASE_KIND)info._index;
-                    _info[i] = product;
+                    PRODUCT_INFO info2 = _info[i];
+                    info2._purchaseKind = (PURCHASE_KIND)info._index;
+                    _info[i] = info2;
                     break;
                 }
             }
